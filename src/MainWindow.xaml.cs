@@ -6,15 +6,12 @@ using System.Windows.Input;
 using System.Windows.Shell;
 using Syncfusion.UI.Xaml.Charts;
 using System.Windows.Threading;
-using RallafenSoilLab;
 using Microsoft.Win32;
 using Stimulsoft.Report;
 using UnitsNet;
 using UnitsNet.Units;
-using RallafenSoilLab.Soil_Classification;
 using System.Security.Cryptography;
 using System.Windows.Automation.Peers;
-using RallafenSoilLab.Particle_Size;
 using System.Runtime;
 
 namespace JalvaTra

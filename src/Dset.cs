@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using System.IO;
 
@@ -13,18 +14,24 @@ namespace JalvaTra
 
         public Dset()
         {
-            // The typed tables read their own columns first; ReadXmlSchema then adds the rest.
+            // The typed tables come first, by name only: merging the schema gives them their
+            // columns, and adds the other tables, the relations and the computed columns.
             Tables.Add(new SamplesDataTable());
             Tables.Add(new GeneralDataTable());
-            using (Stream schema = OpenSchema())
+            Tables.Add(new SchemaTable<DataRow>("consolidation"));
+            Tables.Add(new SchemaTable<DataRow>("consolidation2"));
+            Tables.Add(new SchemaTable<SampleRow>("consolidationP"));
+            Tables.Add(new SchemaTable<SampleRow>("consolidationP1"));
+            Tables.Add(new SchemaTable<SampleRow>("aashto"));
+            Tables.Add(new SchemaTable<SampleRow>("uscs"));
+            Tables.Add(new SchemaTable<SetnameRow>("Setnames"));
+            var schema = new DataSet();
+            using (Stream stream = typeof(Dset).Assembly.GetManifestResourceStream(SchemaName))
             {
-                ReadXmlSchema(schema);
+                schema.ReadXmlSchema(stream);
             }
-        }
-
-        static Stream OpenSchema()
-        {
-            return typeof(Dset).Assembly.GetManifestResourceStream(SchemaName);
+            DataSetName = schema.DataSetName;
+            Merge(schema, false, MissingSchemaAction.Add);
         }
 
         public SamplesDataTable Samples => (SamplesDataTable)Tables["Samples"];
@@ -38,20 +45,20 @@ namespace JalvaTra
         public DataTable LL => Tables["LL"];
         public DataTable PL => Tables["PL"];
         public DataTable Proctor => Tables["Proctor"];
-        public DataTable Setnames => Tables["Setnames"];
+        public SchemaTable<SetnameRow> Setnames => (SchemaTable<SetnameRow>)Tables["Setnames"];
         public DataTable Sieves => Tables["Sieves"];
         public DataTable Sieveset => Tables["Sieveset"];
         public DataTable Sievetest => Tables["Sievetest"];
         public DataTable WaterContent => Tables["WaterContent"];
-        public DataTable aashto => Tables["aashto"];
+        public SchemaTable<SampleRow> aashto => (SchemaTable<SampleRow>)Tables["aashto"];
         public DataTable consloadp => Tables["consloadp"];
         public DataTable consloadp1 => Tables["consloadp1"];
-        public DataTable consolidation => Tables["consolidation"];
+        public SchemaTable<DataRow> consolidation => (SchemaTable<DataRow>)Tables["consolidation"];
         public DataTable consolidation1 => Tables["consolidation1"];
         public DataTable consolidation11 => Tables["consolidation11"];
-        public DataTable consolidation2 => Tables["consolidation2"];
-        public DataTable consolidationP => Tables["consolidationP"];
-        public DataTable consolidationP1 => Tables["consolidationP1"];
+        public SchemaTable<DataRow> consolidation2 => (SchemaTable<DataRow>)Tables["consolidation2"];
+        public SchemaTable<SampleRow> consolidationP => (SchemaTable<SampleRow>)Tables["consolidationP"];
+        public SchemaTable<SampleRow> consolidationP1 => (SchemaTable<SampleRow>)Tables["consolidationP1"];
         public DataTable constiming => Tables["constiming"];
         public DataTable constiming1 => Tables["constiming1"];
         public DataTable constimingunload => Tables["constimingunload"];
@@ -61,28 +68,53 @@ namespace JalvaTra
         public DataTable permchead => Tables["permchead"];
         public DataTable permfhead => Tables["permfhead"];
         public DataTable unconfined => Tables["unconfined"];
-        public DataTable uscs => Tables["uscs"];
+        public SchemaTable<SampleRow> uscs => (SchemaTable<SampleRow>)Tables["uscs"];
 
-        /// <summary>A table that reads its own columns from the schema.</summary>
-        public abstract class SchemaTable : DataTable
+        /// <summary>
+        /// A table that the schema gives its columns, and whose rows can be enumerated and queried
+        /// as TRow.
+        /// </summary>
+        public class SchemaTable<TRow> : TypedTableBase<TRow> where TRow : DataRow
         {
-            protected SchemaTable(string name) : base(name)
+            public SchemaTable() { }
+
+            public SchemaTable(string name)
             {
-                using (Stream schema = OpenSchema())
-                {
-                    ReadXmlSchema(schema);
-                }
+                TableName = name;
+            }
+
+            protected override Type GetRowType() => typeof(TRow);
+
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
+            {
+                return typeof(TRow) == typeof(DataRow) ? base.NewRowFromBuilder(builder) : (DataRow)Activator.CreateInstance(typeof(TRow), builder);
             }
         }
 
-        public class SamplesDataTable : SchemaTable
+        /// <summary>A row of a table keyed by sample.</summary>
+        public class SampleRow : DataRow
+        {
+            public SampleRow(DataRowBuilder builder) : base(builder) { }
+
+            public string sample => this["sample"].ToString();
+        }
+
+        /// <summary>A row of the sieve set names.</summary>
+        public class SetnameRow : DataRow
+        {
+            public SetnameRow(DataRowBuilder builder) : base(builder) { }
+
+            public string setname => this["setname"].ToString();
+        }
+
+        public class SamplesDataTable : SchemaTable<DataRow>
         {
             public SamplesDataTable() : base("Samples") { }
 
             public DataColumn sampleinfoColumn => Columns["sampleinfo"];
         }
 
-        public class GeneralDataTable : SchemaTable
+        public class GeneralDataTable : SchemaTable<DataRow>
         {
             public GeneralDataTable() : base("General") { }
 

@@ -8,7 +8,6 @@ using UnitsNet;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Components;
 using Microsoft.Win32;
-using Syncfusion.Windows.Shared;
 using Syncfusion.UI.Xaml.Charts;
 using MathNet.Numerics.LinearAlgebra;
 using MathNet.Numerics.LinearAlgebra.Double;

@@ -1,7 +1,5 @@
 using Stimulsoft.Report.Dictionary;
-using Stimulsoft.Report.Export;
 using Syncfusion.UI.Xaml.Charts;
-using Syncfusion.Windows.Shared;
 using Syncfusion.Windows.Tools.Controls;
 using System;
 using System.Data;

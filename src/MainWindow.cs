@@ -9,25 +9,18 @@ using System.Windows.Threading;
 using Syncfusion.UI.Xaml.Charts;
 using MathNet.Numerics.LinearAlgebra.Double.Solvers;
 using MathNet.Numerics.LinearAlgebra.Factorization;
-using MathNet.Numerics.LinearAlgebra.Generic;
 using MathNet.Numerics.LinearAlgebra.Single;
 using MathNet.Numerics.LinearAlgebra.Double;
 using MathNet.Numerics.Optimization;
 using LinearAlgebra = MathNet.Numerics.LinearAlgebra;
-using JalvaTra.Modules;
 using MathNet.Numerics.LinearAlgebra;
-using Syncfusion.Windows.Shared;
 using System.Windows.Media.Effects;
 using Syncfusion.Windows.Tools.Controls;
 using System.Windows.Controls.Primitives;
 using UnitsNet;
 using UnitsNet.Units;
 using static JalvaTra.MainWindow;
-using static JalvaTra.asn;
-using Syncfusion.UI.Xaml.Schedule;
 using Stimulsoft.Report;
-using Stimulsoft.Report.Chart;
-using Syncfusion.UI.Xaml.Charts.Native;
 
 namespace JalvaTra
 {

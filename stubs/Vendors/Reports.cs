@@ -22,3 +22,10 @@ namespace Stimulsoft.Report.Viewer
     {
     }
 }
+
+namespace Stimulsoft.Report.Components
+{
+    public class StiPage
+    {
+    }
+}

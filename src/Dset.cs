@@ -18,6 +18,7 @@ namespace JalvaTra
             // columns, and adds the other tables, the relations and the computed columns.
             Tables.Add(new SamplesDataTable());
             Tables.Add(new GeneralDataTable());
+            Tables.Add(new SchemaTable<BoreholeRow>("Boreholes"));
             Tables.Add(new SchemaTable<DataRow>("consolidation"));
             Tables.Add(new SchemaTable<DataRow>("consolidation2"));
             Tables.Add(new SchemaTable<SampleRow>("consolidationP"));
@@ -36,7 +37,7 @@ namespace JalvaTra
 
         public SamplesDataTable Samples => (SamplesDataTable)Tables["Samples"];
         public GeneralDataTable General => (GeneralDataTable)Tables["General"];
-        public DataTable Boreholes => Tables["Boreholes"];
+        public SchemaTable<BoreholeRow> Boreholes => (SchemaTable<BoreholeRow>)Tables["Boreholes"];
         public DataTable Density => Tables["Density"];
         public DataTable DirectShear => Tables["DirectShear"];
         public DataTable Dshear => Tables["Dshear"];
@@ -97,6 +98,14 @@ namespace JalvaTra
             public SampleRow(DataRowBuilder builder) : base(builder) { }
 
             public string sample => this["sample"].ToString();
+        }
+
+        /// <summary>A row of the boreholes.</summary>
+        public class BoreholeRow : DataRow
+        {
+            public BoreholeRow(DataRowBuilder builder) : base(builder) { }
+
+            public string BH => this["BH"].ToString();
         }
 
         /// <summary>A row of the sieve set names.</summary>

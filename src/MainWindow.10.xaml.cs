@@ -8,17 +8,14 @@ using System.Windows.Media;
 
 using System.Xml;
 using UnitsNet;
-using Syncfusion.UI.Xaml;
 
 using System.Diagnostics;
 using Stimulsoft.Report;
 using Syncfusion.UI.Xaml.Charts;
-using Syncfusion.Windows.Shared;
 using Syncfusion.Windows.Tools.Controls;
 using JalvaTra.Properties;
 using Stimulsoft.Report.Dictionary;
 using System.Resources;
-using Stimulsoft.Report.Styles;
 using MathNet.Numerics.LinearAlgebra;
 
 namespace JalvaTra

@@ -133,6 +133,11 @@ namespace JalvaTra
         }
 
 
+        private void llmanual_Click(object sender, RoutedEventArgs e)
+        {
+            llmanualchart();
+        }
+
         private void lladdimage_Click(object sender, RoutedEventArgs e)
         {
             // The chart is redrawn first so the saved image matches the current data.

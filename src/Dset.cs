@@ -22,9 +22,15 @@ namespace JalvaTra
             Tables.Add(new SchemaTable<DataRow>("consolidation"));
             Tables.Add(new SchemaTable<DataRow>("consolidation2"));
             Tables.Add(new SchemaTable<SampleRow>("consolidationP"));
+            Tables.Add(new SchemaTable<DataRow>("consloadp"));
+            Tables.Add(new SchemaTable<DataRow>("consunload"));
+            Tables.Add(new SchemaTable<DataRow>("constiming"));
+            Tables.Add(new SchemaTable<DataRow>("constimingunload"));
             Tables.Add(new SchemaTable<SampleRow>("consolidationP1"));
             Tables.Add(new SchemaTable<SampleRow>("aashto"));
             Tables.Add(new SchemaTable<SampleRow>("uscs"));
+            Tables.Add(new SchemaTable<SampleRow>("permchead"));
+            Tables.Add(new SchemaTable<SampleRow>("permfhead"));
             Tables.Add(new SchemaTable<SetnameRow>("Setnames"));
             var schema = new DataSet();
             using (Stream stream = typeof(Dset).Assembly.GetManifestResourceStream(SchemaName))
@@ -52,7 +58,7 @@ namespace JalvaTra
         public DataTable Sievetest => Tables["Sievetest"];
         public DataTable WaterContent => Tables["WaterContent"];
         public SchemaTable<SampleRow> aashto => (SchemaTable<SampleRow>)Tables["aashto"];
-        public DataTable consloadp => Tables["consloadp"];
+        public SchemaTable<DataRow> consloadp => (SchemaTable<DataRow>)Tables["consloadp"];
         public DataTable consloadp1 => Tables["consloadp1"];
         public SchemaTable<DataRow> consolidation => (SchemaTable<DataRow>)Tables["consolidation"];
         public DataTable consolidation1 => Tables["consolidation1"];
@@ -60,14 +66,14 @@ namespace JalvaTra
         public SchemaTable<DataRow> consolidation2 => (SchemaTable<DataRow>)Tables["consolidation2"];
         public SchemaTable<SampleRow> consolidationP => (SchemaTable<SampleRow>)Tables["consolidationP"];
         public SchemaTable<SampleRow> consolidationP1 => (SchemaTable<SampleRow>)Tables["consolidationP1"];
-        public DataTable constiming => Tables["constiming"];
+        public SchemaTable<DataRow> constiming => (SchemaTable<DataRow>)Tables["constiming"];
         public DataTable constiming1 => Tables["constiming1"];
-        public DataTable constimingunload => Tables["constimingunload"];
+        public SchemaTable<DataRow> constimingunload => (SchemaTable<DataRow>)Tables["constimingunload"];
         public DataTable constimingunload1 => Tables["constimingunload1"];
-        public DataTable consunload => Tables["consunload"];
+        public SchemaTable<DataRow> consunload => (SchemaTable<DataRow>)Tables["consunload"];
         public DataTable consunload1 => Tables["consunload1"];
-        public DataTable permchead => Tables["permchead"];
-        public DataTable permfhead => Tables["permfhead"];
+        public SchemaTable<SampleRow> permchead => (SchemaTable<SampleRow>)Tables["permchead"];
+        public SchemaTable<SampleRow> permfhead => (SchemaTable<SampleRow>)Tables["permfhead"];
         public DataTable unconfined => Tables["unconfined"];
         public SchemaTable<SampleRow> uscs => (SchemaTable<SampleRow>)Tables["uscs"];
 

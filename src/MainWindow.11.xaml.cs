@@ -180,7 +180,7 @@ namespace JalvaTra
                     double L = Convert.ToDouble(row["L"].ToString());
                     double h1 = Convert.ToDouble(row["h1"].ToString());
                     double h2 = Convert.ToDouble(row["h2"].ToString());
-                    double t1 = Convert.ToDouble(row["t1"].ToString());
+                    double t1 = Convert.ToDouble(row["t"].ToString());
                     double A = Convert.ToDouble(row["A"].ToString());
                     // Falling-head k = 2.303·a·L/(A·t)·log10(h1/h2), where a, the standpipe area,
                     // is taken as Vw/(h1-h2). For example, Vw=10, L=10, h1=100, h2=50, t1=60 and

@@ -5,7 +5,6 @@ using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using System.Data;
 using Stimulsoft.Report;
-using Stimulsoft.Report.Chart;
 using Stimulsoft.Report.Components;
 using Syncfusion.UI.Xaml.Charts;
 
@@ -363,6 +362,11 @@ namespace JalvaTra
             Dset.DirectShear.AcceptChanges();
             Dset.AcceptChanges();
         }
+        private void grainplotsamplecombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            grainsizechart();
+        }
+
         private void dshearcombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // The chart is redrawn before the null check, so it also refreshes when the selection

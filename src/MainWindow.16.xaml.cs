@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Syncfusion.Windows.Shared;
 using System.Data;
 using Stimulsoft.Report;
 using System.Windows.Media.Animation;

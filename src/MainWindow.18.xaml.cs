@@ -396,7 +396,7 @@ namespace JalvaTra
                 // so each sample's picture shows its own data.
                 autozoom?.Invoke(sievechart, new object[] { true });
 
-                reportaddimage(row, "",sievecharthostgrid, 1024, 768, "proctorchartimage", sievechart);
+                reportaddimage(row, "",sievecharthostgrid, 1024, 768, "sievechartimage", sievechart);
 
                 
 

@@ -628,12 +628,12 @@ namespace JalvaTra
 
         private void basic_Click(object sender, RoutedEventArgs e)
         {
-            reportviewer("JalvaTra.Resources.uncbasictestdata.mrt", uncreportviewer);
+            reportviewer("JalvaTra.Resources.uncbasic.mrt", uncreportviewer);
         }
 
         private void withtestdata_Click(object sender, RoutedEventArgs e)
         {
-            reportviewer("JalvaTra.Resources.uncbasic.mrt", uncreportviewer);
+            reportviewer("JalvaTra.Resources.uncbasictestdata.mrt", uncreportviewer);
         }
 
         private void shearreport_Click(object sender, RoutedEventArgs e)

@@ -14,14 +14,9 @@ using System.Windows.Markup;
 using System.Xml.Schema;
 using System.Xml.XPath;
 using Stimulsoft.Base;
-using Stimulsoft.Base.Json.Linq;
-using Stimulsoft.Report.Painters;
-using Stimulsoft.Report.Units;
-using Syncfusion.Windows.Shared;
 using Syncfusion.Windows.Tools.Controls;
 using Stimulsoft.Report;
 using Syncfusion.UI.Xaml.Charts;
-using Stimulsoft.Base.Json;
 
 namespace JalvaTra
 {

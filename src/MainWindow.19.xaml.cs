@@ -538,7 +538,7 @@ namespace JalvaTra
 
         private void proctorreportsieve_Click(object sender, RoutedEventArgs e)
         {
-
+            grainsizesievereport();
             proctorreport();
             reportviewer("JalvaTra.Resources.proctor1testsieve.mrt", proctorreportviewer);
         }

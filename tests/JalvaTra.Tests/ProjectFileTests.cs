@@ -57,5 +57,35 @@ namespace JalvaTra.Tests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void RowsTheWindowAddsByPositionLandInTheirColumns()
+        {
+            var dset = new Dset();
+            // new_Click, AddBH_Click, assignsieve_Click, consapply_Click
+            dset.Sieves.Rows.Add("4", 4.75, "True");
+            dset.HydroFt.Rows.Add(15, -1.1);
+            dset.Boreholes.Rows.Add("metric", "BH-1", null, null, null, null, 1.5, 0.5, 12.0, "rotary", 10.0, 20.0, 30.0);
+            dset.Sievetest.Rows.Add("S-1", "BH-1", "4", 4.75, null, null, null, null, null);
+            dset.consolidation.Rows.Add("S-1", 50.0, 4.0, 2.0, 0.12, "BH-1", "loading");
+            dset.consolidationP.Rows.Add("BH-1", "S-1", 50.0, null, "loading", null, null, null);
+            dset.consolidation1.Rows.Add("BH-1", "S-1", 0, 0.1, null, 20.0, 8.0, 0.7, null, null, null, null, null, null, "loading");
+
+            Assert.True((bool)dset.Sieves.Rows[0]["default"]);
+            Assert.Equal(4.75, dset.Sieves.Rows[0]["opening"]);
+            Assert.Equal(-1.1, dset.HydroFt.Rows[0]["Ft"]);
+            Assert.Equal("BH-1", dset.Boreholes.Rows[0]["BH"]);
+            Assert.Equal(1.5, dset.Boreholes.Rows[0]["gwl"]);
+            Assert.Equal(30.0, dset.Boreholes.Rows[0]["z"]);
+            Assert.Equal("4", dset.Sievetest.Rows[0]["No"]);
+            Assert.Equal(4.75, dset.Sievetest.Rows[0]["opening"]);
+            Assert.Equal(2.0, dset.consolidation.Rows[0]["radicalt"]);
+            Assert.Equal("loading", dset.consolidation.Rows[0]["loading"]);
+            Assert.Equal("loading", dset.consolidationP.Rows[0]["loading"]);
+            Assert.Equal(0.1, dset.consolidation1.Rows[0]["fdialread"]);
+            Assert.Equal(20.0, dset.consolidation1.Rows[0]["htf"]);
+            Assert.Equal(8.0, dset.consolidation1.Rows[0]["hv"]);
+            Assert.Equal("loading", dset.consolidation1.Rows[0]["loading"]);
+        }
     }
 }

@@ -12,13 +12,12 @@ namespace Stimulsoft.Report
         public byte[] Template { get; private set; }
         public StiDictionary Dictionary { get; } = new StiDictionary();
         public List<StiPage> Pages { get; } = new List<StiPage>();
-        public bool IsRendered { get; private set; }
 
         public void Load(byte[] template) { Template = template; }
 
         public void RegData(string name, object data) { Dictionary.Data[name] = data; }
 
-        public void RenderWithWpf() { IsRendered = true; }
+        public void RenderWithWpf() { }
     }
 }
 

@@ -17,11 +17,13 @@ namespace JalvaTra
 
             if (selectedRow != null)
             {
-                // Only marks the row deleted. Unlike the other delete handlers, this one does not
-                // commit permchead, so the queries above must filter out deleted rows.
                 selectedRow.Row.Delete();
 
             }
+
+            // Committing right away removes the row for good, so the apply loop never reads a
+            // row marked deleted.
+            Dset.permchead.AcceptChanges();
         }
 
         private void permapply_Click(object sender, RoutedEventArgs e)

@@ -179,6 +179,9 @@ namespace JalvaTra
 
             var tablerow = Dset.General[0];
             string currentprounit = tablerow["proctorunit"].ToString();
+            // New Proctor rows take the water unit weight of the chosen unit, as the rows
+            // converted below do.
+            Dset.Proctor.Columns["gammaw"].DefaultValue = unit == "gr" ? 998.0 : 62.4;
             if (unit == currentprounit)
             {
                 return;

@@ -67,8 +67,8 @@ namespace JalvaTra
                            select new { t = row.Field<double>("t"), verticaldialread = row.Field<double>("verticaldialread") };
 
             // DT1 holds every reading of this step in table order; its rows 1 and 2 give the
-            // second and third times, whose readings become d1 and d2. It must have at least three
-            // rows or the index lookups below throw.
+            // second and third times, whose readings become d1 and d2. With fewer than three rows
+            // the missing ones are skipped.
             DataTable DT1 = new DataTable();
             DT1.Columns.Add("t", typeof(double));
             DT1.Columns.Add("verticaldialread", typeof(double));
@@ -101,13 +101,13 @@ namespace JalvaTra
 
                     // Readings are matched to the second and third times by string equality, the
                     // same way p is matched.
-                    if (row["t"].ToString() == DT1.Rows[1]["t"].ToString())
+                    if (DT1.Rows.Count > 1 && row["t"].ToString() == DT1.Rows[1]["t"].ToString())
                     {
                         d1 = Convert.ToDouble(row["verticaldialread"].ToString());
                         istherepoint1 = true;
                     }
 
-                    if (row["t"].ToString() == DT1.Rows[2]["t"].ToString())
+                    if (DT1.Rows.Count > 2 && row["t"].ToString() == DT1.Rows[2]["t"].ToString())
                     {
                         d2 = Convert.ToDouble(row["verticaldialread"].ToString());
                         istherepoint2 = true;

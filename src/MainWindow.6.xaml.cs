@@ -458,11 +458,11 @@ namespace JalvaTra
    
         private void watercontentDel_Click(object sender, RoutedEventArgs e)
         {
-            // This deletion is not accepted, so the row stays in the Deleted state. WriteXml
-            // leaves it out of the saved file.
             var rowView = this.wlist.CurrentCell.Item as DataRowView;
             if (rowView != null)
                 rowView.Row.Delete();
+            // Accepting here removes the row outright, so the unit switches no longer read it.
+            this.Dset.WaterContent.AcceptChanges();
         }
 
         private void LLDel_Click(object sender, RoutedEventArgs e)

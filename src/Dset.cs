@@ -38,6 +38,7 @@ namespace JalvaTra
                 schema.ReadXmlSchema(stream);
             }
             DataSetName = schema.DataSetName;
+            CaseSensitive = schema.CaseSensitive;
             Merge(schema, false, MissingSchemaAction.Add);
         }
 

@@ -323,8 +323,6 @@ namespace JalvaTra
 
                 proctorsfchart.Header = "";
                 string Sample1 = samplerow["sample"].ToString();
-                // An explicit cast is used, so a sample with no Gs value (DBNull) throws here and
-                // stops the whole report build.
                 double Gs1 = (double)samplerow["proctorgs"];
                 // This deferred query is bound as the scatter series' source, as in the borehole
                 // pass.

@@ -30,8 +30,6 @@ namespace JalvaTra
 
             if (rowView == null) { return; }
             string Sample = rowView["sample"].ToString();
-            // A cast on a DBNull proctorgs value throws, so the selected sample needs a Gs value
-            // before its chart can be drawn.
             result = (double)rowView["proctorgs"];
 
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Xml;
 using Xunit;
@@ -13,6 +14,7 @@ namespace JalvaTra.Tests
         public void ProjectFileKeepsRowsValuesAndTypesForTheWindowAndTheReports()
         {
             var dset = new Dset();
+            dset.Boreholes.Rows.Add("metric", "BH-1");
             dset.Samples.Rows.Add("BH-1", "S-1");
             DataRow general = dset.General.NewRow();
             general["project"] = "Road cut";
@@ -66,6 +68,7 @@ namespace JalvaTra.Tests
             dset.Sieves.Rows.Add("4", 4.75, "True");
             dset.HydroFt.Rows.Add(15, -1.1);
             dset.Boreholes.Rows.Add("metric", "BH-1", null, null, null, null, 1.5, 0.5, 12.0, "rotary", 10.0, 20.0, 30.0);
+            dset.Samples.Rows.Add("BH-1", "S-1");
             dset.Sievetest.Rows.Add("S-1", "BH-1", "4", 4.75, null, null, null, null, null);
             dset.consolidation.Rows.Add("S-1", 50.0, 4.0, 2.0, 0.12, "BH-1", "loading");
             dset.consolidationP.Rows.Add("BH-1", "S-1", 50.0, null, "loading", null, null, null);
@@ -86,6 +89,49 @@ namespace JalvaTra.Tests
             Assert.Equal(20.0, dset.consolidation1.Rows[0]["htf"]);
             Assert.Equal(8.0, dset.consolidation1.Rows[0]["hv"]);
             Assert.Equal("loading", dset.consolidation1.Rows[0]["loading"]);
+            // consolidation3chart and consolidation33chart wipe these ordinals as the step results
+            // that they then compute again.
+            foreach (DataTable steps in new[] { dset.consolidation1, dset.consolidation11 })
+                Assert.Equal(new[] { "deltah", "htf", "hv", "e", "htav", "t901", "t501" },
+                    new[] { 4, 5, 6, 7, 8, 11, 12 }.Select(i => steps.Columns[i].ColumnName));
+        }
+
+        [Fact]
+        public void DeletingASampleOrABoreholeTakesItsRowsWithIt()
+        {
+            var dset = new Dset();
+            dset.Boreholes.Rows.Add("metric", "BH-1");
+            dset.Boreholes.Rows.Add("metric", "BH-2");
+            dset.Samples.Rows.Add("BH-1", "S-1");
+            dset.Samples.Rows.Add("BH-1", "S-2");
+            dset.Samples.Rows.Add("BH-2", "S-3");
+            foreach (DataTable table in dset.Tables)
+            {
+                if (table == dset.Samples || !table.Columns.Contains("sample")) continue;
+                DataRow row = table.NewRow();
+                row["sample"] = "S-1";
+                table.Rows.Add(row);
+            }
+            DataRow other = dset.WaterContent.NewRow();
+            other["sample"] = "S-2";
+            dset.WaterContent.Rows.Add(other);
+            dset.AcceptChanges();
+
+            // SampleDel_Click
+            dset.Samples.Rows[0].Delete();
+            dset.Samples.AcceptChanges();
+            dset.AcceptChanges();
+            foreach (DataTable table in dset.Tables)
+                if (table.Columns.Contains("sample"))
+                    Assert.DoesNotContain(table.AsEnumerable(), row => row["sample"].ToString() == "S-1");
+            Assert.Single(dset.WaterContent.Rows);
+
+            // BHDel_Click
+            dset.Boreholes.Rows[0].Delete();
+            dset.Boreholes.AcceptChanges();
+            dset.AcceptChanges();
+            Assert.Equal("S-3", Assert.Single(dset.Samples.AsEnumerable())["sample"]);
+            Assert.Empty(dset.WaterContent.Rows);
         }
     }
 }

@@ -78,7 +78,7 @@ namespace JalvaTra
                     {
                         // Only the first Dshear row that matches sample and TestNo gets the peak
                         // and ultimate values. This relies on that pair appearing once.
-                        if (Dset.Dshear.Rows[h]["sample"].ToString() == Sample & Convert.ToInt32(Dset.Dshear.Rows[h]["TestNo"].ToString()) == testno)
+                        if (Dset.Dshear.Rows[h].RowState != DataRowState.Deleted && Dset.Dshear.Rows[h]["sample"].ToString() == Sample & Convert.ToInt32(Dset.Dshear.Rows[h]["TestNo"].ToString()) == testno)
                         {
                             Dset.Dshear.Rows[h]["peakshearstrength"] = peakstrength;
                             Dset.Dshear.Rows[h]["ultshearstrength"] = ultstrength;
@@ -327,12 +327,12 @@ namespace JalvaTra
                     }
                     else if (result == MessageBoxResult.Cancel)
                     {
-                        // Cancel keeps the window open. isconfirmed is still set below, so the
-                        // next close does not prompt.
+                        // Cancel keeps the window open and leaves isconfirmed unset, so the
+                        // next close prompts again.
                         e.Cancel = true;
                     }
 
-                    isconfirmed = true;
+                    isconfirmed = result != MessageBoxResult.Cancel;
                 }
             }
             else
@@ -602,8 +602,8 @@ namespace JalvaTra
                             if (pointstoshow.Rows.Count >= 2 && 4 * b * b >= 12 * a * c)
                             {
                                 // x and x3 are the two stationary points turned back into moisture
-                                // values by adding x1. The root with +√ is tried first. x3 is used
-                                // only when x falls outside [x1, x2).
+                                // values by adding x1. Both are tried; a cubic has at most one
+                                // maximum.
                                 double x = (-2 * b + Math.Pow(4 * b * b - 12 * a * c, 0.5)) / (6 * a) + x1;
                                 double x3 = (-2 * b - Math.Pow(4 * b * b - 12 * a * c, 0.5)) / (6 * a) + x1;
                                 // The half-open range [x1, x2) keeps a turning point that sits
@@ -632,7 +632,7 @@ namespace JalvaTra
                                         bhproctorsfchart.Annotations.Add(textannotation1);
                                     }
                                 }
-                                else if (x3 >= x1 & x3 < x2 && 6 * a * (x3 - x1) + 2 * b < 0)
+                                if (x3 >= x1 & x3 < x2 && 6 * a * (x3 - x1) + 2 * b < 0)
                                 {
                                     double y = a * Math.Pow((x3 - x1), 3) + b * Math.Pow((x3 - x1), 2) + c * Math.Pow((x3 - x1), 1) + d;
 

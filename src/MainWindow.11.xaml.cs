@@ -68,7 +68,7 @@ namespace JalvaTra
                     // code to remove data from table
                     for (int candel = Dset.permchead.Rows.Count - 1; candel >= 0; candel--)
                     {
-                        if (Dset.permchead.Rows[candel]["sample"].ToString() == sample)
+                        if (Dset.permchead.Rows[candel].RowState != DataRowState.Deleted && Dset.permchead.Rows[candel]["sample"].ToString() == sample)
                         {
                             Dset.permchead.Rows[candel].Delete();
                          }
@@ -132,7 +132,7 @@ namespace JalvaTra
                     // code to remove data from table
                     for (int candel = Dset.permfhead.Rows.Count - 1; candel >= 0; candel--)
                     {
-                        if (Dset.permfhead.Rows[candel]["sample"].ToString() == sample)
+                        if (Dset.permfhead.Rows[candel].RowState != DataRowState.Deleted && Dset.permfhead.Rows[candel]["sample"].ToString() == sample)
                         {
                             Dset.permfhead.Rows[candel].Delete();
                         }
@@ -313,22 +313,22 @@ namespace JalvaTra
             foreach (var item in values1)
                 undt.Rows.Add(item.t, item.p, item.verticaldialread, item.load);
 
-            if (consD.Text == null || Convert.ToDouble(consD.Text.ToString()) <= 0)
+            if (!double.TryParse(consD.Text, out double Dvalue) || Dvalue <= 0)
             {
                 MessageBox.Show("Please enter D");
                 return;
             }
-            if (consHti.Text == null || Convert.ToDouble(consHti.Text.ToString()) <= 0)
+            if (!double.TryParse(consHti.Text, out double Htivalue) || Htivalue <= 0)
             {
                 MessageBox.Show("Please enter Ht(i)");
                 return;
             }
-            if (consMs.Text == null || Convert.ToDouble(consMs.Text.ToString()) <= 0)
+            if (!double.TryParse(consMs.Text, out double Msvalue) || Msvalue <= 0)
             {
                 MessageBox.Show("Please enter Ms");
                 return;
             }
-            if (consGs.Text == null || Convert.ToDouble(consGs.Text.ToString()) <= 0)
+            if (!double.TryParse(consGs.Text, out double Gsvalue) || Gsvalue <= 0)
             {
                 MessageBox.Show("Please enter Gs");
                 return;
@@ -375,7 +375,11 @@ namespace JalvaTra
             double cgs = Convert.ToDouble(consGs.Text.ToString());
             // The initial dial read has no positivity check, so zero and negative values are
             // accepted.
-            double vi = Convert.ToDouble(consIdialread.Text.ToString());
+            if (!double.TryParse(consIdialread.Text, out double vi))
+            {
+                MessageBox.Show("Please enter Initial dial reading");
+                return;
+            }
             double Vv;
             double Hv;
             double e0;
@@ -485,8 +489,7 @@ namespace JalvaTra
                         Dset.consolidation1.Rows.Add(BH, sample, undatap.Rows[i]["p"], dt1.Rows[dt1.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "unloading");
                     }
                 }
-                // Return here skips the chart refresh that the confirmed-overwrite path reaches at
-                // the end.
+                consolidation3chart();
                 return;
             }
             else
@@ -571,12 +574,29 @@ namespace JalvaTra
                             Dset.consolidation1.Rows.Add(BH, sample, datap.Rows[i]["p"], dt1.Rows[dt1.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "loading");
                         }
                     }
-                    // On the overwrite path the unloading rows get a pressure but no dial read.
-                    // The first-apply path takes the last dial read from constimingunload instead.
                     for (int i = 0; i < undatap.Rows.Count; i++)
                     {
                         Dset.consolidation1.Rows.Add(BH, sample, null, null, null, null, null, null, null, null, null, null, null, null, "unloading");
-                        Dset.consolidation1.Rows.Add(BH, sample, undatap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "unloading");
+                        var values4 = (from row in Dset.constimingunload
+                                       where row.RowState != DataRowState.Deleted &&
+                                             row.Field<string>("sample") == Sample &&
+                                             row.Field<double>("p") == (double)undatap.Rows[i]["p"] &&
+                                             row.Field<string>("loadorunload") == "unloading"
+                                       select new { verticaldialread = row.Field<double>("verticaldialread") });
+
+                        var dt1 = new System.Data.DataTable();
+                        //Creating DataTable of unload
+                        dt1.Columns.Add("verticaldialread", typeof(double));
+                        foreach (var item in values4)
+                            dt1.Rows.Add(item.verticaldialread);
+                        if (dt1.Rows.Count == 0)
+                        {
+                            Dset.consolidation1.Rows.Add(BH, sample, undatap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "unloading");
+                        }
+                        else
+                        {
+                            Dset.consolidation1.Rows.Add(BH, sample, undatap.Rows[i]["p"], dt1.Rows[dt1.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "unloading");
+                        }
                     }
                 }
             }

@@ -202,6 +202,8 @@ namespace JalvaTra
                         Dset.consolidation1.Rows[i]["p"] != DBNull.Value &&
                         Math.Abs((double)Dset.consolidation1.Rows[i]["p"] - ((double)load.Rows[j]["p"])) < 0.01 &&
                         Dset.consolidation1.Rows[i]["loading"].ToString() == "loading" &&
+                        Dset.consolidation1.Rows[i - 1].RowState != DataRowState.Deleted &&
+                        Dset.consolidation1.Rows[i - 2].RowState != DataRowState.Deleted &&
                         Dset.consolidation1.Rows[i]["fdialread"] != DBNull.Value &
                         Dset.consolidation1.Rows[i - 2]["fdialread"] != DBNull.Value &
                         Dset.consolidation1.Rows[i - 2]["htf"] != DBNull.Value &&
@@ -260,7 +262,7 @@ namespace JalvaTra
                 {
                     // For unloading, the dial reading must have dropped. Unlike loading, no cv is
                     // computed for these steps; the points go only to the spline table.
-                    if (Dset.consolidation1.Rows[i].RowState != DataRowState.Deleted && Dset.consolidation1.Rows[i]["sample"].ToString() == Sample && Dset.consolidation1.Rows[i]["p"] != DBNull.Value && Math.Abs((double)Dset.consolidation1.Rows[i]["p"] - ((double)unload.Rows[j]["p"])) < 0.01 & Dset.consolidation1.Rows[i]["loading"].ToString() == "unloading" && Dset.consolidation1.Rows[i]["fdialread"] != DBNull.Value & Dset.consolidation1.Rows[i - 2]["fdialread"] != DBNull.Value & Dset.consolidation1.Rows[i - 2]["htf"] != DBNull.Value && Convert.ToDouble(Dset.consolidation1.Rows[i]["fdialread"]) < Convert.ToDouble(Dset.consolidation1.Rows[i - 2]["fdialread"]))
+                    if (Dset.consolidation1.Rows[i].RowState != DataRowState.Deleted && Dset.consolidation1.Rows[i]["sample"].ToString() == Sample && Dset.consolidation1.Rows[i]["p"] != DBNull.Value && Math.Abs((double)Dset.consolidation1.Rows[i]["p"] - ((double)unload.Rows[j]["p"])) < 0.01 & Dset.consolidation1.Rows[i]["loading"].ToString() == "unloading" && Dset.consolidation1.Rows[i - 1].RowState != DataRowState.Deleted && Dset.consolidation1.Rows[i - 2].RowState != DataRowState.Deleted && Dset.consolidation1.Rows[i]["fdialread"] != DBNull.Value & Dset.consolidation1.Rows[i - 2]["fdialread"] != DBNull.Value & Dset.consolidation1.Rows[i - 2]["htf"] != DBNull.Value && Convert.ToDouble(Dset.consolidation1.Rows[i]["fdialread"]) < Convert.ToDouble(Dset.consolidation1.Rows[i - 2]["fdialread"]))
                     {
 
                         Dset.consolidation1.Rows[i - 1]["deltah"] = Convert.ToDouble(Dset.consolidation1.Rows[i]["fdialread"]) - Convert.ToDouble(Dset.consolidation1.Rows[i - 2]["fdialread"]);

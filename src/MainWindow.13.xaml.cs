@@ -292,8 +292,8 @@ namespace JalvaTra
             coarseGLabel.Start = 19;
             coarseGLabel.End = 75;
 
-            // These labels are appended on every click without clearing the collection first, so
-            // each new plot adds another full set of band labels to the axis.
+            // The band labels of an earlier plot are cleared before this set is added.
+            bhgrainplotdaxis.MultiLevelLabels.Clear();
             bhgrainplotdaxis.MultiLevelLabels.Add(ClayLabel);
             bhgrainplotdaxis.MultiLevelLabels.Add(SiltLabel);
             bhgrainplotdaxis.MultiLevelLabels.Add(fineSLabel);
@@ -329,7 +329,7 @@ namespace JalvaTra
             {
                 var encoder = new PngBitmapEncoder();
                 encoder.Frames.Add(BitmapFrame.Create(bitmap));
-                chart.Save(stream, encoder);
+                encoder.Save(stream);
                 byte[] bytes = stream.ToArray();
                 stream.Dispose();
                 // The PNG bytes go into the selected borehole row under the given column name,

@@ -36,7 +36,7 @@ namespace JalvaTra
 
             foreach (DataRow samplerow in this.Dset.Samples.Rows)
             {
-                if (samplerow["BH"].ToString() == bh)
+                if (samplerow.RowState != DataRowState.Deleted && samplerow["BH"].ToString() == bh)
                 {
                     TextAnnotation Samplelabel = new TextAnnotation();
 
@@ -409,7 +409,7 @@ namespace JalvaTra
             {
                 PngBitmapEncoder pngImage = new PngBitmapEncoder();
                 pngImage.Frames.Add(BitmapFrame.Create(lImage));
-                chart.Save(image1ms, pngImage);
+                pngImage.Save(image1ms);
             }
             imagebytearray = image1ms.ToArray();
             image1ms.Dispose();
@@ -439,6 +439,9 @@ namespace JalvaTra
 
         private void llpl1test_Click(object sender, RoutedEventArgs e)
         {
+            // A sample row deleted in the grid is committed first: reading it throws, and
+            // reportaddimage commits Samples inside the loop.
+            this.Dset.Samples.AcceptChanges();
             foreach (DataRow samplerow in this.Dset.Samples.Rows)
             {
                 // Each sample starts from an empty chart, so the image holds only that sample's

@@ -336,6 +336,9 @@ namespace JalvaTra
         {
             MethodInfo updateArea = hydrochart.GetType().GetMethod("UpdateArea", BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { typeof(bool) }, null);
 
+            // A sample row deleted in the grid is committed first: reading it throws, and
+            // reportaddimage commits Samples inside the loop.
+            Dset.Samples.AcceptChanges();
             foreach (DataRow sample_item in Dset.Samples.Rows)
             {
                 hydrochart.Series.Clear();
@@ -353,9 +356,7 @@ namespace JalvaTra
                     if (Dset.Hydro.Rows[i]["sample"].ToString() == samplecurr)
                     {
                         double lroot = Convert.ToDouble(Dset.Hydro.Rows[i]["L"].ToString());
-                        // T passes through Convert.ToInt32, so a temperature entered with a
-                        // fractional part throws instead of being rounded.
-                        double Troot = Convert.ToInt32(Dset.Hydro.Rows[i]["T"].ToString());
+                        double Troot = Convert.ToDouble(Dset.Hydro.Rows[i]["T"].ToString());
                         double Groot = Convert.ToDouble(Dset.Hydro.Rows[i]["Gs"].ToString());
                         double timeroot = Convert.ToDouble(Dset.Hydro.Rows[i]["time"].ToString());
 

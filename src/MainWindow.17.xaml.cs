@@ -33,6 +33,9 @@ namespace JalvaTra
             // logarithmic axis.
             double xo = 0.0001;
 
+            // A sample row deleted in the grid is committed first: reading it throws, and
+            // reportaddimage commits Samples inside the loop.
+            Dset.Samples.AcceptChanges();
             foreach (DataRow dr in Dset.Samples.Rows)
             {
                 string sample = dr["sample"].ToString();

@@ -24,7 +24,9 @@ namespace JalvaTra
             // ?.Invoke.
             var autozoom = sievechart.GetType().GetMethod("UpdateArea", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(bool) }, null);
 
-
+            // A sample row deleted in the grid is committed first: reading it throws, and
+            // reportaddimage commits Samples inside the loop.
+            Dset.Samples.AcceptChanges();
             foreach (DataRow row in Dset.Samples.Rows)
             {
 

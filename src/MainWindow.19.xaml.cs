@@ -38,10 +38,9 @@ namespace JalvaTra
             System.Reflection.MethodInfo methodinfochartbh = bhproctorsfchart.GetType().GetMethod("UpdateArea", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(bool) }, null);
             System.Reflection.MethodInfo methodinfochart = proctorsfchart.GetType().GetMethod("UpdateArea", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(bool) }, null);
 
-
-
-
-
+            // A sample row deleted in the grid is committed first: reading it throws, and
+            // reportaddimage commits Samples inside the loop.
+            Dset.Samples.AcceptChanges();
 
             // The same chart control is reused for every borehole. Its series, annotations and
             // header are reset on each pass so one borehole's curves never appear in the next
@@ -209,9 +208,8 @@ namespace JalvaTra
 
                                                 // The root must lie in [x1, x2); the upper end is
                                                 // excluded so a shared knot counts for only one
-                                                // segment. opt2 is looked at only when opt1 falls
-                                                // outside the segment, not when opt1 is in range but
-                                                // a minimum.
+                                                // segment. Both roots are looked at; a cubic has at
+                                                // most one maximum.
                                                 if (opt1x1 >= x1 & opt1x1 < x2)
                                                 {
                                                     double opt1x = opt1x1;
@@ -239,7 +237,7 @@ namespace JalvaTra
                                                     }
 
                                                 }
-                                                else if (opt2x1 >= x1 & opt2x1 < x2)
+                                                if (opt2x1 >= x1 & opt2x1 < x2)
                                                 {
                                                     double opt2x = opt2x1;
                                                     if (((6 * a) * (opt2x - x1) + (2 * b)) < 0)
@@ -448,7 +446,7 @@ namespace JalvaTra
                                             }
 
                                         }
-                                        else if (opt2x1 >= x1 & opt2x1 < x2)
+                                        if (opt2x1 >= x1 & opt2x1 < x2)
                                         {
                                             double opt2x = opt2x1;
                                             if (((6 * a) * (opt2x - x1) + (2 * b)) < 0)
@@ -690,30 +688,13 @@ namespace JalvaTra
                 {
                     foreach (DataRow row in Dset.WaterContent.Rows)
                     {
-                        // The explicit casts throw on a DBNull mass, which stops the conversion
-                        // partway. Rows already converted stay changed.
-                        var Mc = (double)row["Mc"];
-                        var Mcms = (double)row["Mcms"];
-                        var Mcds = (double)row["Mcds"];
-                        var gr1 = UnitsNet.Mass.FromGrams(Mc);
-                        var gr2 = UnitsNet.Mass.FromGrams(Mcms);
-                        var gr3 = UnitsNet.Mass.FromGrams(Mcds);
-
-
-
-                        // Grams to pounds divides by 453.59237, so 453.59237 g becomes 1 lb.
-                        // Repeated switches can add small floating-point drift.
-                        row["Mc"] = gr1.Pounds;
-                        row["Mcms"] = gr2.Pounds;
-                        row["Mcds"] = gr3.Pounds;
-
-
-
-
+                        // Deleted rows and empty cells are left as they are. Grams to pounds
+                        // divides by 453.59237, so 453.59237 g becomes 1 lb. Repeated switches can
+                        // add small floating-point drift.
+                        if (row.RowState == DataRowState.Deleted) continue;
+                        foreach (string column in new[] { "Mc", "Mcms", "Mcds" })
+                            if (row[column] != DBNull.Value) row[column] = UnitsNet.Mass.FromGrams((double)row[column]).Pounds;
                     }
-
-
-
 
                     // The stored unit is updated after the rows are converted, so the next switch
                     // knows which direction to convert.
@@ -734,27 +715,9 @@ namespace JalvaTra
                 {
                     foreach (DataRow row in Dset.WaterContent.Rows)
                     {
-                        var Mc = (double)row["Mc"];
-                        var Mcms = (double)row["Mcms"];
-                        var Mcds = (double)row["Mcds"];
-                        var gr1 = UnitsNet.Mass.FromPounds(Mc);
-                        var gr2 = UnitsNet.Mass.FromPounds(Mcms);
-                        var gr3 = UnitsNet.Mass.FromPounds(Mcds);
-
-
-
-                        row["Mc"] = gr1.Grams;
-                        row["Mcms"] = gr2.Grams;
-                        row["Mcds"] = gr3.Grams;
-
-
-
-
-
-
-
-
-
+                        if (row.RowState == DataRowState.Deleted) continue;
+                        foreach (string column in new[] { "Mc", "Mcms", "Mcds" })
+                            if (row[column] != DBNull.Value) row[column] = UnitsNet.Mass.FromPounds((double)row[column]).Grams;
                     }
 
 

@@ -289,9 +289,9 @@ namespace JalvaTra
                             {
                                 if (Dset.consolidation1.Rows[c1]["sample"].ToString() == sample & Dset.consolidation1.Rows[c1]["p"].ToString() == p.ToString())
                                 {
-                                    // The t90 result is written into consolidation1 for the
-                                    // matching sample and pressure; this match does not check
-                                    // loading.
+                                    // The t90 result is written into consolidation1 on the
+                                    // interval row before the matching pressure row, where the
+                                    // step calculation reads it. Unloading returned above.
                                     Dset.consolidation1.Rows[c1 - 1]["t90"] = t90;
                                     return;
                                 }
@@ -391,9 +391,8 @@ namespace JalvaTra
                     }
                 }
 
-                // Unlike the first chart, this backward scan does not test radicalt == 0. It takes
-                // the first matching row it reaches, and then stops.
-                if (Dset.consolidation2.Rows[i].RowState != DataRowState.Deleted && Dset.consolidation2.Rows[i]["sample"].ToString() == sample && Convert.ToDouble(Dset.consolidation2.Rows[i]["p"].ToString()) == p & Dset.consolidation2.Rows[i]["loading"].ToString() == loading)
+                // As in the first chart, dialread becomes the reading at radicalt 0 for this stage.
+                if (Dset.consolidation2.Rows[i].RowState != DataRowState.Deleted && Dset.consolidation2.Rows[i]["sample"].ToString() == sample && Convert.ToDouble(Dset.consolidation2.Rows[i]["p"].ToString()) == p && Convert.ToDouble(Dset.consolidation2.Rows[i]["radicalt"].ToString()) == 0 & Dset.consolidation2.Rows[i]["loading"].ToString() == loading)
                 {
                     if (Dset.consolidation2.Rows[i]["verticaldialread"] == DBNull.Value)
                     {
@@ -459,8 +458,8 @@ namespace JalvaTra
                             {
                                 if (Dset.consolidation11.Rows[c1]["sample"].ToString() == sample & Dset.consolidation11.Rows[c1]["p"].ToString() == p.ToString())
                                 {
-                                    // The t90 result is written into consolidation11 for the
-                                    // matching sample and pressure.
+                                    // The t90 result is written into consolidation11 on the
+                                    // interval row before the matching pressure row.
                                     Dset.consolidation11.Rows[c1 - 1]["t90"] = t90;
                                     return;
                                 }

@@ -42,17 +42,11 @@ namespace JalvaTra
 
                 foreach (DataRow Row in Dset.LL.Rows)
                 {
-                    // A direct cast to double throws on a DBNull cell, so every LL row must have
-                    // all three masses filled in. For example, 100 g becomes about 0.2205 lb.
-                    var mc = (double)Row["Mc"];
-                    var mcms = (double)Row["Mcms"];
-                    var mcds = (double)Row["Mcds"];
-                    var lbmc = new Mass(mc, MassUnit.Gram);
-                    var lbmcms = new Mass(mcms, MassUnit.Gram);
-                    var lbmcds = new Mass(mcds, MassUnit.Gram);
-                    Row["Mc"] = lbmc.Pounds;
-                    Row["Mcms"] = lbmcms.Pounds;
-                    Row["Mcds"] = lbmcds.Pounds;
+                    // Deleted rows and empty cells are left as they are. For example, 100 g
+                    // becomes about 0.2205 lb.
+                    if (Row.RowState == DataRowState.Deleted) continue;
+                    foreach (string column in new[] { "Mc", "Mcms", "Mcds" })
+                        if (Row[column] != DBNull.Value) Row[column] = new Mass((double)Row[column], MassUnit.Gram).Pounds;
                 }
 
                 tablerow["llunit"] = "lb";
@@ -67,15 +61,9 @@ namespace JalvaTra
             {
                 foreach (DataRow Row in Dset.LL.Rows)
                 {
-                    var mc = (double)Row["Mc"];
-                    var mcms = (double)Row["Mcms"];
-                    var mcds = (double)Row["Mcds"];
-                    var grmc = new Mass(mc, MassUnit.Pound);
-                    var grmcms = new Mass(mcms, MassUnit.Pound);
-                    var grmcds = new Mass(mcds, MassUnit.Pound);
-                    Row["Mc"] = grmc.Grams;
-                    Row["Mcms"] = grmcms.Grams;
-                    Row["Mcds"] = grmcds.Grams;
+                    if (Row.RowState == DataRowState.Deleted) continue;
+                    foreach (string column in new[] { "Mc", "Mcms", "Mcds" })
+                        if (Row[column] != DBNull.Value) Row[column] = new Mass((double)Row[column], MassUnit.Pound).Grams;
                 }
 
                 tablerow["llunit"] = "gr";
@@ -117,15 +105,9 @@ namespace JalvaTra
 
                 foreach (DataRow Row in Dset.PL.Rows)
                 {
-                    var mc = (double)Row["Mc"];
-                    var mcms = (double)Row["Mcms"];
-                    var mcds = (double)Row["Mcds"];
-                    var lbmc = new Mass(mc, MassUnit.Gram);
-                    var lbmcms = new Mass(mcms, MassUnit.Gram);
-                    var lbmcds = new Mass(mcds, MassUnit.Gram);
-                    Row["Mc"] = lbmc.Pounds;
-                    Row["Mcms"] = lbmcms.Pounds;
-                    Row["Mcds"] = lbmcds.Pounds;
+                    if (Row.RowState == DataRowState.Deleted) continue;
+                    foreach (string column in new[] { "Mc", "Mcms", "Mcds" })
+                        if (Row[column] != DBNull.Value) Row[column] = new Mass((double)Row[column], MassUnit.Gram).Pounds;
                 }
 
                 tablerow["plunit"] = "lb";
@@ -140,15 +122,9 @@ namespace JalvaTra
             {
                 foreach (DataRow Row in Dset.PL.Rows)
                 {
-                    var mc = (double)Row["Mc"];
-                    var mcms = (double)Row["Mcms"];
-                    var mcds = (double)Row["Mcds"];
-                    var grmc = new Mass(mc, MassUnit.Pound);
-                    var grmcms = new Mass(mcms, MassUnit.Pound);
-                    var grmcds = new Mass(mcds, MassUnit.Pound);
-                    Row["Mc"] = grmc.Grams;
-                    Row["Mcms"] = grmcms.Grams;
-                    Row["Mcds"] = grmcds.Grams;
+                    if (Row.RowState == DataRowState.Deleted) continue;
+                    foreach (string column in new[] { "Mc", "Mcms", "Mcds" })
+                        if (Row[column] != DBNull.Value) Row[column] = new Mass((double)Row[column], MassUnit.Pound).Grams;
                 }
                 tablerow["plunit"] = "gr";
                 pltable1.Header = "mass of container and moist specimen,(gr)";
@@ -741,8 +717,13 @@ namespace JalvaTra
                 double.TryParse(v[1], out Rvalue);
                 double Tvalue = 0;
                 double.TryParse(v[2], out Tvalue);
-                double Hvalue = (16.3 - 0.163 * (Rvalue + Convert.ToDouble(hydrofm.Text.ToString())));
-                double Gs = Convert.ToDouble(hydroGs.Text.ToString());
+                double Fm, Gs;
+                if (!double.TryParse(hydrofm.Text, out Fm) | !double.TryParse(hydroGs.Text, out Gs))
+                {
+                    MessageBox.Show("Please enter Fm and Gs");
+                    return;
+                }
+                double Hvalue = (16.3 - 0.163 * (Rvalue + Fm));
                 // Av is the hydrometer coefficient built from Gs and temperature T. The
                 // 10^(247.8/(132.24+T)) term grows as T falls, so colder readings give a larger
                 // Av. Gs must be above 1 or the root is of a negative or infinite value.

@@ -438,25 +438,25 @@ namespace JalvaTra
             }
 
 
-            if (consD1.Text == null || (System.Convert.ToDouble(consD1.Text.ToString()) <= 0))
+            if (!double.TryParse(consD1.Text, out double Dvalue) || Dvalue <= 0)
             {
                 MessageBox.Show("Please enter D");
                 return;
             }
 
-            if (consHti1.Text == null || (System.Convert.ToDouble(consHti1.Text.ToString()) <= 0))
+            if (!double.TryParse(consHti1.Text, out double Htivalue) || Htivalue <= 0)
             {
                 MessageBox.Show("Please enter Ht(i)");
                 return;
             }
 
-            if (consMs1.Text == null || (System.Convert.ToDouble(consMs1.Text.ToString()) <= 0))
+            if (!double.TryParse(consMs1.Text, out double Msvalue) || Msvalue <= 0)
             {
                 MessageBox.Show("Please enter Ms");
                 return;
             }
 
-            if (consGs1.Text == null || (System.Convert.ToDouble(consGs1.Text.ToString()) <= 0))
+            if (!double.TryParse(consGs1.Text, out double Gsvalue) || Gsvalue <= 0)
             {
                 MessageBox.Show("Please enter Gs");
                 return;
@@ -502,7 +502,11 @@ namespace JalvaTra
             double Gs = System.Convert.ToDouble(consGs1.Text.ToString());
             // The initial dial reading is not range-checked, and it is converted after the other
             // checks.
-            double dialread = System.Convert.ToDouble(consIdialread1.Text.ToString());
+            if (!double.TryParse(consIdialread1.Text, out double dialread))
+            {
+                MessageBox.Show("Please enter Initial dial reading");
+                return;
+            }
 
 
             // Height of solids from dry mass and specimen diameter: Hs = 4000*Ms / (pi*D*D*Gs),
@@ -630,6 +634,7 @@ namespace JalvaTra
                     Dset.consolidation11.Rows.Add(BH, sm, undatap.Rows[i]["p"], dtTarget.Rows[dtTarget.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "unloading");
                 }
             }
+            consolidation33chart();
             return;
             }
 
@@ -737,13 +742,26 @@ namespace JalvaTra
                 for (int i = 0; i < undatap.Rows.Count; i++)
                 {
                   
-                    // On a rebuild each unloading step gets only its p, with no dial reading. This
-                    // differs from the first-apply branch, which looks up the last unloading
-                    // timing reading.
                     Dset.consolidation11.Rows.Add(BH, sm, null, null, null, null, null, null, null, null, null, null, null, null, "unloading");
 
-                        //for load for the step as entered in load manager
+                    var results = Dset.constimingunload1.AsEnumerable().Where(row => row.RowState != DataRowState.Deleted && row.Field<string>("sample") == Sample && row.Field<double>("p") == (double)undatap.Rows[i]["p"] && row.Field<string>("loadorunload") == "unloading").Select(row => new { verticaldialread = row.Field<double>("verticaldialread") });
+
+                    DataTable dtTarget = new DataTable();
+                    dtTarget.Columns.Add("verticaldialread", typeof(double));
+                    foreach (var item in results)
+                    {
+                        dtTarget.Rows.Add(item.verticaldialread);
+                    }
+
+                    //for load for the step as entered in load manager
+                    if (dtTarget.Rows.Count == 0)
+                    {
                         Dset.consolidation11.Rows.Add(BH, sm, undatap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "unloading");
+                    }
+                    else
+                    {
+                        Dset.consolidation11.Rows.Add(BH, sm, undatap.Rows[i]["p"], dtTarget.Rows[dtTarget.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "unloading");
+                    }
                 
             }
 
@@ -753,8 +771,7 @@ namespace JalvaTra
 
 
 
-            // The chart refresh runs only after a successful apply. Every early return above skips
-            // it.
+            // The chart refresh after a rebuild; the first apply refreshes it before its return.
             consolidation33chart();
             return;
         }

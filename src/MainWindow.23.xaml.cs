@@ -223,8 +223,9 @@ namespace JalvaTra
                             }
                             else if (j == i + 1 || j == i - 1)
                             {
-                                var x2 = Convert.ToDouble(data2.Rows[j + 2]["x"].ToString());
-                                var x1 = Convert.ToDouble(data2.Rows[j + 1]["x"].ToString());
+                                // The width of the segment shared by points i + 1 and j + 1.
+                                var x2 = Convert.ToDouble(data2.Rows[Math.Max(i, j) + 1]["x"].ToString());
+                                var x1 = Convert.ToDouble(data2.Rows[Math.Max(i, j)]["x"].ToString());
 
                                 A[i, j] = x2 - x1;
                             }

@@ -266,8 +266,8 @@ namespace JalvaTra
                                             for (int j = 0; j < Dset.consolidation1.Rows.Count; j++)
                                             {
                                                 // On the first consolidation1 row matching sample
-                                                // and p, t50 is written to the row just before it. A
-                                                // match at row 0 would index row −1.
+                                                // and p, t50 is written to the interval row just
+                                                // before it, where the step calculation reads it.
                                                 if (Dset.consolidation1.Rows[j]["sample"].ToString() == Sample && Dset.consolidation1.Rows[j]["p"].ToString() == P.ToString())
                                                 { Dset.consolidation1.Rows[j - 1]["t50"] = t50; break; }
                                             }

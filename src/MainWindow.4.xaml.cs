@@ -246,9 +246,9 @@ namespace JalvaTra
                                     {
                                         if (Dset.consolidation11.Rows[i3]["sample"].ToString() == Sample & Dset.consolidation11.Rows[i3]["p"].ToString() == P.ToString())
                                         {
-                                            // This writes to the row before the match (i3 - 1),
-                                            // not the matched row; when the match is the first
-                                            // row, i3 - 1 is -1 and the indexer throws.
+                                            // This writes to the interval row before the matched
+                                            // pressure row (i3 - 1), where the step calculation
+                                            // reads t50.
                                             Dset.consolidation11.Rows[i3 - 1]["t50"] = t50;
                                             break; 
                                             
@@ -479,7 +479,7 @@ namespace JalvaTra
 
                                 }
                             }
-                            else if (root2 >= x1 & root2 < x2)
+                            if (root2 >= x1 & root2 < x2)
                             { 
                                 if (6 * a1 * (root2 - x1) + 2 * b1 < 0)
                                 {

@@ -175,21 +175,18 @@ namespace JalvaTra
                             }
 
                         }
-                        else
+                        //check second one to be in domain
+                        if (wopt2 >= x1 & wopt2 < x2)
                         {
-                            //check second one to be in domain
-                            if (wopt2 >= x1 & wopt2 < x2)
+
+                            if (6 * a * (wopt2 - x1) + 2 * b < 0)
                             {
+                                double gammadmax = a * Math.Pow((wopt2 - x1), 3) + b * Math.Pow((wopt2 - x1), 2) + c * Math.Pow((wopt2 - x1), 1) + d;
 
-                                if (6 * a * (wopt2 - x1) + 2 * b < 0)
-                                {
-                                    double gammadmax = a * Math.Pow((wopt2 - x1), 3) + b * Math.Pow((wopt2 - x1), 2) + c * Math.Pow((wopt2 - x1), 1) + d;
-
-                                    rowView["proctorwopt"] = wopt2;
-                                    rowView["proctorgammadmax"] = gammadmax;
-                                }
-
+                                rowView["proctorwopt"] = wopt2;
+                                rowView["proctorgammadmax"] = gammadmax;
                             }
+
                         }
                     }
 

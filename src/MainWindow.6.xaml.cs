@@ -24,8 +24,6 @@ namespace JalvaTra
             methodName = DNA.DNA_ValidateCDM5(App.ProductKey);
             // The project is not created or opened when the check returns a positive value.
             if (methodName > 0) Application.Current.Shutdown();
-            string text = "";
-            filename = text;
             SaveFileDialog dialog = new SaveFileDialog();
             dialog.FileName = "JalvaTra"; // Default file name
             dialog.DefaultExt = ".DLab"; // Default file extension
@@ -37,6 +35,8 @@ namespace JalvaTra
             if (result == true)
             {
                 {
+                    string text = "";
+                    filename = text;
                     this.Dset.Clear();
                     filename = dialog.FileName;
                     // An empty data set is written first so the new file exists on disk, then it
@@ -140,7 +140,8 @@ namespace JalvaTra
                  Position = Math.Round(Math.Log(50.0, 10), 3),
                  LabelContent = "50"
              };
-                // Each run of new or open appends these five labels to llxaxis again.
+                // The labels of an earlier new or open are cleared before these five are added.
+                this.llxaxis.CustomLabels.Clear();
                 this.llxaxis.CustomLabels.Add(label1);
                 this.llxaxis.CustomLabels.Add(label2);
                 this.llxaxis.CustomLabels.Add(label3);
@@ -291,6 +292,7 @@ namespace JalvaTra
                     Position = Math.Round(Math.Log(50, 10), 3),
                     LabelContent = "50"
                 };
+                this.llxaxis.CustomLabels.Clear();
                 this.llxaxis.CustomLabels.Add(label1);
                 this.llxaxis.CustomLabels.Add(label2);
                 this.llxaxis.CustomLabels.Add(label3);

@@ -606,19 +606,23 @@ namespace JalvaTra
                 return;
             }
             hydrosample = rowView["sample"].ToString();
-            rowView["HydroMs"] = Convert.ToDouble(HydroMs.Text.ToString());
-            rowView["HydroFm"] = Convert.ToDouble(hydrofm.Text.ToString());
-            rowView["HydroFz"] = Convert.ToDouble(hydrofz.Text.ToString());
-            rowView["HydroGs"] = Convert.ToDouble(hydroGs.Text.ToString());
+            double Ms, Fm, Fz, Gs;
+            if (!double.TryParse(HydroMs.Text, out Ms) | !double.TryParse(hydrofm.Text, out Fm) | !double.TryParse(hydrofz.Text, out Fz) | !double.TryParse(hydroGs.Text, out Gs))
+            {
+                MessageBox.Show("Please enter Fm, Gs, Fz and Ms");
+                return;
+            }
+            rowView["HydroMs"] = Ms;
+            rowView["HydroFm"] = Fm;
+            rowView["HydroFz"] = Fz;
+            rowView["HydroGs"] = Gs;
 
             for (int i = 0; i < Dset.Hydro.Rows.Count; i++)
             {
                 if (Dset.Hydro.Rows[i]["sample"].ToString() == hydrosample)
                 {
                     double effectivedepth = Convert.ToDouble(Dset.Hydro.Rows[i]["L"].ToString());
-                    // The temperature passes through Convert.ToInt32, so a stored value such as
-                    // 20.6 is rounded to 21 before use.
-                    double temperature = Convert.ToInt32(Dset.Hydro.Rows[i]["T"].ToString());
+                    double temperature = Convert.ToDouble(Dset.Hydro.Rows[i]["T"].ToString());
                     double specificgravity = Convert.ToDouble(Dset.Hydro.Rows[i]["Gs"].ToString());
                     double settingtime = Convert.ToDouble(Dset.Hydro.Rows[i]["time"].ToString());
                     // Hydrometer constant A from specific gravity and temperature; the power of
@@ -682,9 +686,9 @@ namespace JalvaTra
                 var bytencdr = new PngBitmapEncoder();
                 bytencdr.Frames.Add(BitmapFrame.Create(renderTarget));
 
-                // The bytes written to the stream come from the chart's own Save with this PNG
-                // encoder.
-                chart.Save(stream, bytencdr);
+                // The bytes written to the stream are the 300 dpi render that this PNG encoder
+                // holds.
+                bytencdr.Save(stream);
             }
             // ToArray still works after the using block has disposed the MemoryStream, so reading
             // the bytes here is valid.

@@ -197,7 +197,7 @@ namespace JalvaTra
                         // the previous pressure. Pressures match within 0.01. A loading step is
                         // used only when fdialread has risen since i-2.
                         if (this.Dset.consolidation11.Rows[i]["sample"].ToString() == sSample && this.Dset.consolidation11.Rows[i]["p"] != DBNull.Value && Math.Abs((double)this.Dset.consolidation11.Rows[i]["p"] - (double)loading.Rows[j]["p"]) < 0.01 && this.Dset.consolidation11.Rows[i]["loading"].ToString() == "loading")
-                            if (this.Dset.consolidation11.Rows[i]["fdialread"] != DBNull.Value & this.Dset.consolidation11.Rows[i-2]["fdialread"] != DBNull.Value & this.Dset.consolidation11.Rows[i - 2]["htf"] != DBNull.Value && Convert.ToDouble(this.Dset.consolidation11.Rows[i]["fdialread"]) > Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["fdialread"]))
+                            if (this.Dset.consolidation11.Rows[i - 1].RowState != DataRowState.Deleted && this.Dset.consolidation11.Rows[i - 2].RowState != DataRowState.Deleted && this.Dset.consolidation11.Rows[i]["fdialread"] != DBNull.Value & this.Dset.consolidation11.Rows[i-2]["fdialread"] != DBNull.Value & this.Dset.consolidation11.Rows[i - 2]["htf"] != DBNull.Value && Convert.ToDouble(this.Dset.consolidation11.Rows[i]["fdialread"]) > Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["fdialread"]))
                             {
                                 // deltah goes on the interval row, and the new height is the
                                 // previous height less the dial change. For example, a previous
@@ -254,7 +254,7 @@ namespace JalvaTra
                         // An unloading step is used only when fdialread has fallen since i-2. Its
                         // void ratios go to dchartone only, not to the loading curve.
                         if (this.Dset.consolidation11.Rows[i]["sample"].ToString() == sSample && this.Dset.consolidation11.Rows[i]["p"] != DBNull.Value && Math.Abs((double)this.Dset.consolidation11.Rows[i]["p"] - (double)unloading.Rows[j]["p"]) < 0.01 & this.Dset.consolidation11.Rows[i]["loading"].ToString() == "unloading")
-                            if (this.Dset.consolidation11.Rows[i]["fdialread"] != DBNull.Value & this.Dset.consolidation11.Rows[i - 2]["fdialread"] != DBNull.Value & this.Dset.consolidation11.Rows[i - 2]["htf"] != DBNull.Value && Convert.ToDouble(this.Dset.consolidation11.Rows[i]["fdialread"]) < Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["fdialread"]))
+                            if (this.Dset.consolidation11.Rows[i - 1].RowState != DataRowState.Deleted && this.Dset.consolidation11.Rows[i - 2].RowState != DataRowState.Deleted && this.Dset.consolidation11.Rows[i]["fdialread"] != DBNull.Value & this.Dset.consolidation11.Rows[i - 2]["fdialread"] != DBNull.Value & this.Dset.consolidation11.Rows[i - 2]["htf"] != DBNull.Value && Convert.ToDouble(this.Dset.consolidation11.Rows[i]["fdialread"]) < Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["fdialread"]))
                             {
 
                                 this.Dset.consolidation11.Rows[i - 1]["deltah"] = Convert.ToDouble(this.Dset.consolidation11.Rows[i]["fdialread"]) - Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["fdialread"]);
@@ -311,7 +311,7 @@ namespace JalvaTra
                     if (!(x >= x2 - 0.02))
 
                     {
-                        var s12 = Math.Abs(A * Math.Pow(x + 0.01 - x1, 3) + B * Math.Pow(x + 0.01 - x1, 2) + C * Math.Pow(x + 0.01 - x1, 1) + D - (A * Math.Pow(x - x1, 3) + B * Math.Pow(x - x1, 2) + C * Math.Pow(x - x1, 1) + D) / (Math.Log(x + 0.01 - x1) - Math.Log((x) - x1)));
+                        var s12 = Math.Abs((A * Math.Pow(x + 0.01 - x1, 3) + B * Math.Pow(x + 0.01 - x1, 2) + C * Math.Pow(x + 0.01 - x1, 1) + D - (A * Math.Pow(x - x1, 3) + B * Math.Pow(x - x1, 2) + C * Math.Pow(x - x1, 1) + D)) / (Math.Log(x + 0.01 - x1) - Math.Log((x) - x1)));
                         // c is the curvature |y''| / (1 + y'²)^1.5. The point with the largest
                         // value over all pieces becomes pc, with scwright as its height and a
                         // second point 0.01 to the right (cc, sckleft).

@@ -1,11 +1,9 @@
 // Plain stand-ins for the vendor's WPF chart library (Syncfusion.UI.Xaml.Charts), which NuGet does
 // not serve. They hold what they are given and draw nothing.
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using System.Windows.Media.Imaging;
 
 namespace Syncfusion.UI.Xaml.Charts
 {
@@ -18,9 +16,6 @@ namespace Syncfusion.UI.Xaml.Charts
         public ChartAxis SecondaryAxis { get; set; }
         public Collection<ChartSeries> Series { get; } = new Collection<ChartSeries>();
         public Collection<TextAnnotation> Annotations { get; } = new Collection<TextAnnotation>();
-
-        /// <summary>Writes the image the caller's encoder holds.</summary>
-        public void Save(Stream stream, BitmapEncoder encoder) { encoder.Save(stream); }
     }
 
     public class ChartLegend : ContentControl

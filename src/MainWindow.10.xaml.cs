@@ -483,7 +483,7 @@ namespace JalvaTra
                 if (row1["BH"].ToString() == BH)
                 {
                     string Sample = row1["sample"].ToString();
-                    double Gs = Convert.ToDouble(row1["proctorgs"]) ;
+                    double Gs = row1["proctorgs"] as double? ?? 0;
                     var chart = (from row2 in Dset.Proctor.AsEnumerable()
                                  where row2.RowState != DataRowState.Deleted && row2.Field<string>("sample") == Sample
                                  select new { moistcontennt = row2.Field<double>("moistcontennt"), dryunitweight = row2.Field<double>("dryunitweight") }).AsEnumerable();

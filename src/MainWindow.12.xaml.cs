@@ -307,9 +307,10 @@ namespace JalvaTra
             consolidationspline95al.Columns.Add("x", typeof(double));
             consolidationspline95al.Columns.Add("y", typeof(double));
 
+            // The old preconsolidation pressure is cleared on every run, as cc and cs are below.
+            abc["conspc"] = DBNull.Value;
             if (consolidation.Rows.Count > 0)
             {
-                abc["conspc"] = DBNull.Value;
 
                 for (int r = 0; r < consolidation.Rows.Count; r++)
                 {

@@ -258,10 +258,9 @@ namespace JalvaTra
 
 
 
-                        // Unlike the other three sizes, D50 has no once-only guard. On a curve
-                        // crossing 50 percent several times, the last crossing met, the coarsest
-                        // one, wins. D50 also gets no guide line on the chart.
-                        if ((double)data2.Rows[i]["pfiner"] <= 50 && (double)data2.Rows[i - 1]["pfiner"] >= 50)
+                        // As for the other three sizes, only the first crossing sets D50. D50 gets
+                        // no guide line on the chart.
+                        if ((double)data2.Rows[i]["pfiner"] <= 50 && (double)data2.Rows[i - 1]["pfiner"] >= 50 && as2d != 1)
                         {
 
 

@@ -68,7 +68,7 @@ namespace JalvaTra
 
 
                         string Sample2 = row1["sample"].ToString();
-                        double Gs2 = (double)row1["proctorgs"];
+                        double Gs2 = row1["proctorgs"] as double? ?? 0;
                         // This is a deferred LINQ query, not a snapshot. The scatter series binds
                         // to it directly, so it is enumerated again whenever the chart reads it.
                         // Deleted rows are filtered out because reading fields of a deleted
@@ -321,7 +321,7 @@ namespace JalvaTra
 
                 proctorsfchart.Header = "";
                 string Sample1 = samplerow["sample"].ToString();
-                double Gs1 = (double)samplerow["proctorgs"];
+                double Gs1 = samplerow["proctorgs"] as double? ?? 0;
                 // This deferred query is bound as the scatter series' source, as in the borehole
                 // pass.
                 var series = Dset.Proctor.AsEnumerable()

@@ -48,12 +48,14 @@ namespace JalvaTra
 
 
                 double deltal = 0;
-                // A cell that does not parse becomes 0 without any message, because the result of
-                // TryParse is ignored. The same applies to every pasted cell below.
-                double.TryParse(cells[0], out deltal);
-
                 double dialread = 0;
-                double.TryParse(cells[1], out dialread);
+                // A cell that does not parse stops the paste with a message instead of being
+                // stored as 0.
+                if (!double.TryParse(cells[0], out deltal) | !double.TryParse(cells[1], out dialread))
+                {
+                    MessageBox.Show("Please select 2 columns of numbers in Excel.", "Clipboard content incorrect", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    return;
+                }
 
                 DataRow dsetrow = Dset.unconfined.NewRow();
                 dsetrow["BH"] = bh;

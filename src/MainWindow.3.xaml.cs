@@ -64,7 +64,7 @@ namespace JalvaTra
                                  row.Field<string>("sample") == Sample &&
                                  row.Field<double>("p").ToString() == P.ToString() &&
                                  row.Field<string>("loading") == loading
-                           select new { t = row.Field<double>("t"), verticaldialread = row.Field<double>("verticaldialread") };
+                           select new { t = row.Field<double?>("t"), verticaldialread = row.Field<double?>("verticaldialread") };
 
             // DT1 holds every reading of this step in table order; its rows 1 and 2 give the
             // second and third times, whose readings become d1 and d2. With fewer than three rows
@@ -211,7 +211,7 @@ namespace JalvaTra
                         lineseries2.YBindingPath = "y";
 
                         LineSeries lineseries3 = new LineSeries();
-                        lineseries2.ListenPropertyChange = false;
+                        lineseries3.ListenPropertyChange = false;
                         lineseries3.ItemsSource = line3;
                         lineseries3.XBindingPath = "x";
                         lineseries3.YBindingPath = "y";

@@ -56,7 +56,7 @@ namespace JalvaTra
             // formatting the same way under the current culture.
             var query2 = from row in Dset.consolidation2.AsEnumerable() 
                         where row.RowState != DataRowState.Deleted && row.Field<string>("sample") == Sample && row.Field<double>("p").ToString() == P.ToString() && row.Field<string>("loading") == loading
-                        select new { t = row.Field<double>("t"), verticaldialread = row.Field<double>("verticaldialread") };
+                        select new { t = row.Field<double?>("t"), verticaldialread = row.Field<double?>("verticaldialread") };
 
             DataTable query3 = new DataTable();
             query3.Columns.Add("t", typeof(double));
@@ -398,9 +398,8 @@ namespace JalvaTra
             var sortedview = LTD.DefaultView;
             sortedview.Sort = "epsilon ASC";
             DataTable epsilonsorted = sortedview.ToTable();
-            // Sigma at the largest strain; the code requires it to be at least 0.15 before using
-            // the 0.15 strain point.
-            double terminus = (double)epsilonsorted.Rows[epsilonsorted.Rows.Count - 1]["sigma"];
+            // The largest strain; it must reach 0.15 before the 0.15 strain point is used.
+            double terminus = (double)epsilonsorted.Rows[epsilonsorted.Rows.Count - 1]["epsilon"];
 
             ScatterSeries lineSeries1 = new ScatterSeries();
             lineSeries1.ListenPropertyChange = true;

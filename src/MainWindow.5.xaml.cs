@@ -30,7 +30,8 @@ namespace JalvaTra
 
             if (rowView == null) { return; }
             string Sample = rowView["sample"].ToString();
-            result = (double)rowView["proctorgs"];
+            // A Gs not yet entered shows as 0, the schema's default for new samples.
+            result = rowView["proctorgs"] as double? ?? 0;
 
 
             var filtered = Dset.Proctor.AsEnumerable()
@@ -225,7 +226,7 @@ namespace JalvaTra
                 if (rowView == null) { return; }
                 string Sample = rowView["sample"].ToString();
                 var list = Dset.PL.AsEnumerable()
-       .Where(row => row.RowState != DataRowState.Deleted && ((row.Field<string>("sample")) == Sample))
+       .Where(row => row.RowState != DataRowState.Deleted && ((row.Field<string>("sample")) == Sample) && row["w"] != DBNull.Value)
        .Select(row => row.Field<double>("w")).ToList();
 
                 // An empty list would make Average throw, so a sample with no PL rows leaves
@@ -330,9 +331,8 @@ namespace JalvaTra
 
                         // The label is placed left of the last reading by 1.35 average horizontal
                         // steps. Example: a last hdisp of 10 with 5 readings gives 10 − 1.35·10/4
-                        // = 6.625. With a single reading the divisor is zero and x becomes
-                        // non-finite.
-                        double x = filtered.Last().hdisp - 1.35 * filtered.Last().hdisp / (filtered.Count() - 1);
+                        // = 6.625. A single reading counts as one step.
+                        double x = filtered.Last().hdisp - 1.35 * filtered.Last().hdisp / Math.Max(filtered.Count() - 1, 1);
                         double y = filtered.Last().vdisp;
                         double y1 = filtered.Last().shearstress;
 
@@ -451,6 +451,14 @@ namespace JalvaTra
                 return;
             }
 
+            double gwl, fill, depth, x, y, z;
+            if (!double.TryParse(BHGWL.Text, out gwl) | !double.TryParse(BHfill.Text, out fill) | !double.TryParse(BHdepth.Text, out depth) |
+                !double.TryParse(BHX.Text, out x) | !double.TryParse(BHY.Text, out y) | !double.TryParse(BHZ.Text, out z))
+            {
+                MessageBox.Show("Please enter GWL, Fill, Depth, X, Y and Z as numbers");
+                return;
+            }
+
             this.Dset.Boreholes.Rows.Add(
                 "metric",
                 BHname,
@@ -458,13 +466,13 @@ namespace JalvaTra
                 null,
                 null,
                 null,
-                Convert.ToDouble(BHGWL.Text.ToString()),   // gwl
-                Convert.ToDouble(BHfill.Text.ToString()),   // fill
-                Convert.ToDouble(BHdepth.Text.ToString()),  // depth
+                gwl,   // gwl
+                fill,   // fill
+                depth,  // depth
                 BHType.Text.ToString(),  // Type
-                Convert.ToDouble(BHX.Text.ToString()),  // x
-                Convert.ToDouble(BHY.Text.ToString()),  // y
-                Convert.ToDouble(BHZ.Text.ToString())       // z
+                x,  // x
+                y,  // y
+                z       // z
 
             );
 

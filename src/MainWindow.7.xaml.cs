@@ -184,9 +184,11 @@ namespace JalvaTra
                 logoimage.Source = bitmapimage;
                 // The raw file is re-encoded in its own format and stored as bytes, while the
                 // preview uses a separate BitmapImage.
-                System.Drawing.Image img = System.Drawing.Image.FromFile(dlg.FileName);
-                byte[] imagebyte = imgToByteArray(img);
-                Dset.General.Rows[0]["logo"] = imagebyte;
+                using (System.Drawing.Image img = System.Drawing.Image.FromFile(dlg.FileName))
+                {
+                    byte[] imagebyte = imgToByteArray(img);
+                    Dset.General.Rows[0]["logo"] = imagebyte;
+                }
 
 
 
@@ -202,15 +204,12 @@ namespace JalvaTra
             }
         }
         /// <summary>
-        /// The stream is disposed on return, while GDI+ images made with FromStream generally need
-        /// their stream kept open for later use.
+        /// The stream stays open, since a GDI+ image made with FromStream needs it for later use.
         /// </summary>
         public System.Drawing.Image byteArrayToImage(byte[] byteArrayIn)
         {
-            using (var mStream = new System.IO.MemoryStream(byteArrayIn))
-            {
-                return System.Drawing.Image.FromStream(mStream);
-            }
+            var mStream = new System.IO.MemoryStream(byteArrayIn);
+            return System.Drawing.Image.FromStream(mStream);
         }
 
         private void addsieveset_Click(object sender, RoutedEventArgs e)
@@ -258,6 +257,11 @@ namespace JalvaTra
                 rowView["setname"] = selectedsieveset;
                 sampleBH = (string)rowView["BH"];
                 sample = (string)rowView["sample"];
+            }
+            else
+            {
+                MessageBox.Show("Please select a sample");
+                return;
             }
             // Iterates backwards so deleting rows does not shift the indices still to be visited.
             // Every previous sieve row for the sample is removed before the new set is laid out.
@@ -453,7 +457,12 @@ namespace JalvaTra
                 return;
             }
             string sievenum = sieveno.Text.ToString();
-            double newopening = Convert.ToDouble(sieveopening.Text.ToString());
+            double newopening;
+            if (!double.TryParse(sieveopening.Text, out newopening))
+            {
+                MessageBox.Show("Please enter Sieve opening");
+                return;
+            }
             for (int i = 0; i < Dset.Sieves.Rows.Count; i++)
             {
                 if (newopening == (double)Dset.Sieves.Rows[i]["opening"])

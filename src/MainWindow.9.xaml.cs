@@ -153,7 +153,7 @@ namespace JalvaTra
             pipette.Columns.Add("PFiner", typeof(Double));
             for (int he = 0; he < Dset.Hydro.Rows.Count; he++)
             {
-                if ((Dset.Hydro.Rows[he]["sample"].ToString() == speciman) & (Dset.Hydro.Rows[he]["D"] != System.DBNull.Value))
+                if ((Dset.Hydro.Rows[he]["sample"].ToString() == speciman) & (Dset.Hydro.Rows[he]["D"] != System.DBNull.Value) & (Dset.Hydro.Rows[he]["PFiner"] != System.DBNull.Value))
                 {
                     Double oprn, per;
                     oprn = Convert.ToDouble(Dset.Hydro.Rows[he]["D"]);
@@ -164,13 +164,8 @@ namespace JalvaTra
                     pipette.Rows.Add(Convert.ToDouble(oprn), Convert.ToDouble(per * D75 / 100));
                 }
             }
-            // This return comes after the sieve curves are added, so a sample with no hydrometer
-            // rows still shows its sieve plot but gets no reference lines.
-            if (pipette.Rows.Count == 0)
-            {
-                return;
-            }
-
+            // A sample with no hydrometer rows gets empty hydrometer series and still gets the
+            // sieve reference lines.
             for (int n = pipette.Rows.Count - 1; n > 0; n--)
             {
                 // Same log interpolation on hydrometer diameters, giving the scaled percent finer

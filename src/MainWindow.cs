@@ -283,9 +283,8 @@ namespace JalvaTra
             finaldfreg.Columns.Add("y", typeof(double));
 
 
-            // The old siconspc is cleared only when the pieces exist. With no pieces, the stored
-            // value is left as it was.
-            if (dregression.Rows.Count > 0) { myData["siconspc"] = DBNull.Value; }
+            // The old siconspc is cleared on every run, as siconscc and siconscs are below.
+            myData["siconspc"] = DBNull.Value;
             for (int j = 0; j < dregression.Rows.Count; j++)
             {
                 DataRow row = dregression.Rows[j];

@@ -48,7 +48,7 @@ namespace JalvaTra
                 return new ValidationResult(false, "Can + Dry soil can not be empty");
             }
 
-            if (Convert.ToDouble(rowView["moldplate"].ToString()) < 0)
+            if (Convert.ToDouble(rowView["moldplate"].ToString()) <= 0)
             {
                 return new ValidationResult(false, "Mold + Base plate Must be greater than 0");
 
@@ -58,7 +58,7 @@ namespace JalvaTra
             {
                 return new ValidationResult(false, "Mold + Base plate + Moist soil must be greater than Mold + Base plate");
             }
-            if (Convert.ToDouble(rowView["can"].ToString()) < 0)
+            if (Convert.ToDouble(rowView["can"].ToString()) <= 0)
             {
                 return new ValidationResult(false, "Moisture can,(g) must be greater than 0");
             }

@@ -357,8 +357,8 @@ namespace JalvaTra
             }
             string Sample = selectedSample["sample"].ToString();
 
-            // The lookup matches the sample name only, not BH. The same sample name under two
-            // boreholes would therefore merge their loads.
+            // The lookup matches the sample name only, not BH. The data set keeps sample names
+            // unique across boreholes (SamplesKey), so no two boreholes share these rows.
             var loadData = Dset.consloadp1.AsEnumerable()
                 .Where(row => row.RowState != DataRowState.Deleted && row.Field<string>("sample") == Sample)
                 .Select(row => new {

@@ -277,7 +277,7 @@ namespace JalvaTra
             {
                 // Only samples with both ll and PI are plotted. Both columns are cast straight to
                 // double, so they must hold doubles when not null.
-                if (samplerow["BH"].ToString() == bh && samplerow["ll"] != DBNull.Value && samplerow["PI"] != DBNull.Value)
+                if (samplerow.RowState != DataRowState.Deleted && samplerow["BH"].ToString() == bh && samplerow["ll"] != DBNull.Value && samplerow["PI"] != DBNull.Value)
                 {
                     string Sample;
                     TextAnnotation Samplelabel = new TextAnnotation();

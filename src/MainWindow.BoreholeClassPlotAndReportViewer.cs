@@ -61,7 +61,7 @@ namespace JalvaTra
                     // A fit is drawn only for more than two test points and a non-empty result
                     // from semilog. Index 0 of that result is used as the slope and index 1 as the
                     // intercept.
-                    if (datap.Count() > 2 & fitline.semilog<int>(1, this.Dset.LL, 10, 5, 25.0, Sample).Count > 0)
+                    if (datap.Count() > 2 & fitline.semilog(this.Dset.LL, 10, 5, Sample).Count > 0)
                     {
                         int min = datap.First().cranks;
                         int max = datap.First().cranks;
@@ -80,8 +80,8 @@ namespace JalvaTra
                         double xw = 0;
                         double c = 0;
 
-                        xw = Convert.ToDouble(fitline.semilog<int>(1, this.Dset.LL, 10, 5, 25.0, Sample)[0].ToString());
-                        c = Convert.ToDouble(fitline.semilog<int>(1, this.Dset.LL, 10, 5, 25.0, Sample)[1].ToString());
+                        xw = Convert.ToDouble(fitline.semilog(this.Dset.LL, 10, 5, Sample)[0].ToString());
+                        c = Convert.ToDouble(fitline.semilog(this.Dset.LL, 10, 5, Sample)[1].ToString());
 
                         double L11;
                         // Math.Log is the natural log. For example, slope -10 and intercept 80
@@ -466,7 +466,7 @@ namespace JalvaTra
 
                 // The same rule as the borehole plot applies: more than two points and a non-empty
                 // semilog result before ll is written.
-                if (datap.Count() > 2 & fitline.semilog<int>(1, this.Dset.LL, 10, 5, 25.0, Sample).Count > 0)
+                if (datap.Count() > 2 & fitline.semilog(this.Dset.LL, 10, 5, Sample).Count > 0)
                 {
                     int min = datap.First().cranks;
                     int max = datap.First().cranks;
@@ -485,8 +485,8 @@ namespace JalvaTra
                     double xw = 0;
                     double c = 0;
 
-                    xw = Convert.ToDouble(fitline.semilog<int>(1, this.Dset.LL, 10, 5, 25.0, Sample)[0].ToString());
-                    c = Convert.ToDouble(fitline.semilog<int>(1, this.Dset.LL, 10, 5, 25.0, Sample)[1].ToString());
+                    xw = Convert.ToDouble(fitline.semilog(this.Dset.LL, 10, 5, Sample)[0].ToString());
+                    c = Convert.ToDouble(fitline.semilog(this.Dset.LL, 10, 5, Sample)[1].ToString());
 
                     double L11;
                     L11 = xw * Math.Log(25.00) + c;   //L7 Value for 25 blows

@@ -57,7 +57,7 @@ namespace JalvaTra
                         // The single & evaluates both sides, so semilog runs even when there are
                         // two points or fewer. At least three points are needed before a line is
                         // fitted and drawn.
-                        if (visibleRows.Count() > 2 & fitline.semilog(1, Dset.LL, 10, 5, 25, Sample).Count > 0)
+                        if (visibleRows.Count() > 2 & fitline.semilog(Dset.LL, 10, 5, Sample).Count > 0)
                         {
                             //find the smallest and largest cranks
                             int cL = visibleRows.First().cranks;
@@ -82,8 +82,8 @@ namespace JalvaTra
                             
                             // The semilog result holds the slope at index 0 and the intercept at
                             // index 1, both against the natural log of cranks.
-                            tangent = Convert.ToDouble(fitline.semilog(1, Dset.LL, 10, 5, 25, Sample)[0].ToString());
-                            Yint = Convert.ToDouble(fitline.semilog(1, Dset.LL, 10, 5, 25, Sample)[1].ToString());
+                            tangent = Convert.ToDouble(fitline.semilog(Dset.LL, 10, 5, Sample)[0].ToString());
+                            Yint = Convert.ToDouble(fitline.semilog(Dset.LL, 10, 5, Sample)[1].ToString());
                             // For example, tangent -10 and Yint 80 give -10 * ln(25) + 80 = -10 *
                             // 3.219 + 80 ≈ 47.81.
                             y = (tangent * (Math.Log(25)) + Yint);// The water content at the 25 hit mark on the semilog graph char

@@ -302,7 +302,7 @@ namespace JalvaTra
             // Fits piecewise cubic segments through the loading points. Each returned row gives
             // coefficients a to d valid over x1..x2, in local form y = a·u³ + b·u² + c·u + d with
             // u = x − x1.
-            var consolidation = NSpline.data<int>(1, scatter, "x", "y", Sample);
+            var consolidation = NSpline.data(scatter, "x", "y", Sample);
             DataTable consolidationspline95al = new DataTable();
             consolidationspline95al.Columns.Add("x", typeof(double));
             consolidationspline95al.Columns.Add("y", typeof(double));

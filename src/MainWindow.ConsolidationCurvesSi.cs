@@ -276,7 +276,7 @@ namespace JalvaTra
 
             // Each returned row is read as a cubic piece a(x−x1)³ + b(x−x1)² + c(x−x1) + d, valid
             // from x1 to x2.
-            var dregression = NSpline.data(1, dchart1, "x", "y", sSample);
+            var dregression = NSpline.data(dchart1, "x", "y", sSample);
 
             DataTable finaldfreg = new DataTable();
             finaldfreg.Columns.Add("x", typeof(double));

@@ -35,9 +35,9 @@ namespace JalvaTra
             /// matches SampleNo. Deleted rows are skipped. x and y are column indexes. x must be
             /// positive because Math.Log of zero or a negative gives -Infinity or NaN. The list is
             /// empty unless at least two rows match, so callers must check Count before reading [0]
-            /// and [1]. name and constant are not used.
+            /// and [1].
             /// </summary>
-            public static List<double> semilog<t>(t name,  DataTable table, int x, int y, double constant, string SampleNo) where t : new()
+            public static List<double> semilog(DataTable table, int x, int y, string SampleNo)
             {
                 List<double> s = new List<double>();
                 s.Clear();
@@ -97,7 +97,7 @@ namespace JalvaTra
             /// with x and y given as column names. It uses the same two-pass scheme and the same
             /// empty result for fewer than two points as semilog.
             /// </summary>
-            public static List<double> normal<t>(t name, DataTable table, string x, string y, string SampleNo) where t : new()
+            public static List<double> normal(DataTable table, string x, string y, string SampleNo)
             {
                 List<double> s = new List<double>();
                 s.Clear();
@@ -160,7 +160,7 @@ namespace JalvaTra
             /// x1. At least three points are needed, otherwise the returned table has columns but
             /// no rows. Equal x values make a segment width zero and divide by zero.
             /// </summary>
-            public static DataTable data<t>(t  name, DataTable table, string x, string y, string SampleNo) where t : new()
+            public static DataTable data(DataTable table, string x, string y, string SampleNo)
             {
                 DataTable data = new DataTable();
                 data.Columns.Add("x", typeof(double));

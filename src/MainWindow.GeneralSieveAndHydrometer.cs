@@ -48,7 +48,7 @@ namespace JalvaTra
                ((DataRowView)indexsamplecombo.SelectedItem)["llx"] != DBNull.Value &
                ((DataRowView)indexsamplecombo.SelectedItem)["lly"] != DBNull.Value &
                ((DataRowView)indexsamplecombo.SelectedItem)["llslope"] != DBNull.Value &
-               fitline.semilog(1, Dset.LL, 10, 5, 25, Sample).Count() > 0
+               fitline.semilog(Dset.LL, 10, 5, Sample).Count() > 0
                )
             {
                 double llslope = Convert.ToDouble(((DataRowView)indexsamplecombo.SelectedItem)["llslope"].ToString());

@@ -116,7 +116,7 @@ namespace JalvaTra
 
             // The coefficients come from NSpline.data using moisture against dry unit weight for
             // this sample. Each returned row holds one segment's a, b, c, d over [x1, x2].
-            DataTable coef = MainWindow.NSpline.data(1,Dset.Proctor, "moistcontennt", "dryunitweight", Sample);
+            DataTable coef = MainWindow.NSpline.data(Dset.Proctor, "moistcontennt", "dryunitweight", Sample);
 
             if (coef.Rows.Count > 0)
 

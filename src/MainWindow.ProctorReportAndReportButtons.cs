@@ -156,7 +156,7 @@ namespace JalvaTra
                                     // The spline is requested with the same sample filter as the
                                     // points. Each returned row is one cubic segment with
                                     // coefficients a..d valid on [x1, x2].
-                                    var dataTable1 = NSpline.data(1, Dset.Proctor, "moistcontennt", "dryunitweight", Sample2);
+                                    var dataTable1 = NSpline.data(Dset.Proctor, "moistcontennt", "dryunitweight", Sample2);
 
                                     string neweqyuat = string.Empty;
 
@@ -401,7 +401,7 @@ namespace JalvaTra
 
 
 
-                            var dataTable2 = NSpline.data(1, Dset.Proctor, "moistcontennt", "dryunitweight", Sample1);
+                            var dataTable2 = NSpline.data(Dset.Proctor, "moistcontennt", "dryunitweight", Sample1);
 
                             string neweqyuat2 = string.Empty;
 

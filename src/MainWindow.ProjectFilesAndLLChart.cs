@@ -515,7 +515,7 @@ namespace JalvaTra
 
             // The fit only runs with at least three test points and a non-empty result. The single
             // & evaluates both sides, so semilog is called even when there are fewer points.
-            if (myplot.Count() > 2 & MainWindow.fitline.semilog(1, this.Dset.LL, 10, 5, 25.0, Sample).Count>0)
+            if (myplot.Count() > 2 & MainWindow.fitline.semilog(this.Dset.LL, 10, 5, Sample).Count>0)
             {
                 // The scan starts from the first point because the query was already shown to hold
                 // more than two rows.
@@ -531,8 +531,8 @@ namespace JalvaTra
 
                 // The fit result is indexed as [0] slope and [1] shift. The fit is recomputed for
                 // each value, using the same arguments as the guard above.
-                slope = System.Convert.ToDouble(MainWindow.fitline.semilog(1, this.Dset.LL, 10, 5, 25.0, Sample)[0].ToString());
-                shift = System.Convert.ToDouble(MainWindow.fitline.semilog(1, this.Dset.LL, 10, 5, 25.0, Sample)[1].ToString());
+                slope = System.Convert.ToDouble(MainWindow.fitline.semilog(this.Dset.LL, 10, 5, Sample)[0].ToString());
+                shift = System.Convert.ToDouble(MainWindow.fitline.semilog(this.Dset.LL, 10, 5, Sample)[1].ToString());
                 // This is the water content read off the fit at 25 blows. It uses the natural log.
                 // For example, slope -10 and shift 70 give -10 * 3.219 + 70 ≈ 37.8.
                 double taw25 = slope * Math.Log(25.0) + shift;

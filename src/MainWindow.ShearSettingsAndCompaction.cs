@@ -97,10 +97,10 @@ namespace JalvaTra
 
                 // Index 0 of the fit result is used as the slope and index 1 as the intercept,
                 // which is the cohesion at zero normal stress.
-                slope = Convert.ToDouble(fitline.normal<int>(1, dt, "normalstress", "peakshearstrength", Sample)[0].ToString());
-                cohesion = Convert.ToDouble(fitline.normal<int>(1, dt, "normalstress", "peakshearstrength", Sample)[1].ToString());
-                ultslope = Convert.ToDouble(fitline.normal<int>(1, dt, "normalstress", "ultshearstrength", Sample)[0].ToString());
-                ultcohesion = Convert.ToDouble(fitline.normal<int>(1, dt, "normalstress", "ultshearstrength", Sample)[1].ToString());
+                slope = Convert.ToDouble(fitline.normal(dt, "normalstress", "peakshearstrength", Sample)[0].ToString());
+                cohesion = Convert.ToDouble(fitline.normal(dt, "normalstress", "peakshearstrength", Sample)[1].ToString());
+                ultslope = Convert.ToDouble(fitline.normal(dt, "normalstress", "ultshearstrength", Sample)[0].ToString());
+                ultcohesion = Convert.ToDouble(fitline.normal(dt, "normalstress", "ultshearstrength", Sample)[1].ToString());
 
                 // The friction angle is the arctangent of the envelope slope, converted to
                 // degrees. For example, a slope of 0.5 gives atan(0.5) = 0.4636 rad, which is
@@ -562,7 +562,7 @@ namespace JalvaTra
                     // Each returned row describes one cubic piece y = a·t³ + b·t² + c·t + d on
                     // [x1, x2]. Here t is measured from x1, not from zero, which is why every
                     // evaluation below subtracts x1.
-                    DataTable pointstoshow = NSpline.data<int>(1, Dset.Proctor, "moistcontennt", "dryunitweight", Sample); ;
+                    DataTable pointstoshow = NSpline.data(Dset.Proctor, "moistcontennt", "dryunitweight", Sample);
 
                     if (pointstoshow.Rows.Count > 0)
                     {

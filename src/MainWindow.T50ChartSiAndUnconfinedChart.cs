@@ -416,7 +416,7 @@ namespace JalvaTra
 
             //start automatic qu part 
 
-            DataTable spline = NSpline.data<int>(1, Dset.unconfined, "epsilon", "sigma", selected);
+            DataTable spline = NSpline.data(Dset.unconfined, "epsilon", "sigma", selected);
             if (spline.Rows.Count > 0)
             {
                 // Cleared again so the pieces below fill it in order, and the first value found is

@@ -109,9 +109,9 @@ namespace JalvaTra
                         // The fit line is drawn through three points: the fewest blows, 25 blows
                         // and the most blows. Blow counts must be positive, since ln(0) is
                         // negative infinity.
-                        fittingdt.Rows.Add(new object[] { min, xw * Math.Log((double)min) + c });
+                        fittingdt.Rows.Add(new object[] { min, xw * Math.Log(min) + c });
                         fittingdt.Rows.Add(new object[] { 25, xw * Math.Log(25) + c });
-                        fittingdt.Rows.Add(new object[] { max, xw * Math.Log((double)max) + c });
+                        fittingdt.Rows.Add(new object[] { max, xw * Math.Log(max) + c });
 
                         LineSeries classfitseries = new LineSeries();
                         classfitseries.ListenPropertyChange = true;

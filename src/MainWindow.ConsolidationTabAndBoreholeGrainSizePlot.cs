@@ -307,7 +307,6 @@ namespace JalvaTra
         {
             DataRowView cmb = bhcombobox.SelectedItem as DataRowView;
             if (cmb == null) { return; }
-            string sample = cmb["BH"].ToString();
             int DPI = 300;
             double scale = DPI / 96.0;
             // The chart is taken out of its host for the capture because a WPF element can only
@@ -318,7 +317,7 @@ namespace JalvaTra
             // Measure, Arrange and UpdateLayout lay out the detached container at the requested
             // size, since it is not in the window's visual tree and would otherwise have no size
             // to render.
-            container.Measure(new System.Windows.Size((double)container.Width, (double)container.Height));
+            container.Measure(new System.Windows.Size(container.Width, container.Height));
             container.Arrange(new Rect(0, 0, container.Width, container.Height));
             container.UpdateLayout();
             // The pixel size is scaled from 96 DPI, the WPF unit size, to 300 DPI. Example: 500

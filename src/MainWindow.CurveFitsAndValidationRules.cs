@@ -40,7 +40,6 @@ namespace JalvaTra
             public static List<double> semilog(DataTable table, int x, int y, string SampleNo)
             {
                 List<double> s = new List<double>();
-                s.Clear();
                 var counter = 0;
                 double m = 0;
                 double b = 0;
@@ -100,7 +99,6 @@ namespace JalvaTra
             public static List<double> normal(DataTable table, string x, string y, string SampleNo)
             {
                 List<double> s = new List<double>();
-                s.Clear();
                 var counter = 0;
                 double m = 0;
                 double b = 0;

@@ -274,32 +274,32 @@ namespace JalvaTra
                 // The band limits match the interpolation boundaries used above. Keep both in step
                 // when a classification limit changes.
                 clay.Text = "Clay";
-                clay.Start = (double)0.0001;
-                clay.End = (double)0.002;
+                clay.Start = 0.0001;
+                clay.End = 0.002;
 
                 var siltLabel = new ChartMultiLevelLabel();
                 siltLabel.Text = "Silt";
-                siltLabel.Start = (double)0.002;
-                siltLabel.End = (double)0.075;
+                siltLabel.Start = 0.002;
+                siltLabel.End = 0.075;
 
                 var fineS = new ChartMultiLevelLabel();
                 fineS.Text = "Fine Sand";
-                fineS.Start = (double)0.075;
-                fineS.End = (double)0.425;
+                fineS.Start = 0.075;
+                fineS.End = 0.425;
 
                 var mediumS = new ChartMultiLevelLabel();
                 mediumS.Text = "Med. Sand";
-                mediumS.Start = (double)0.425;
+                mediumS.Start = 0.425;
                 mediumS.End = 2;
 
                 var coarseS = new ChartMultiLevelLabel();
                 coarseS.Text = "Coarse Sand";
                 coarseS.Start = 2;
-                coarseS.End = (double)4.75;
+                coarseS.End = 4.75;
 
                 var fineG = new ChartMultiLevelLabel();
                 fineG.Text = "Fine Gravel";
-                fineG.Start = (double)4.75;
+                fineG.Start = 4.75;
                 fineG.End = 19;
 
                 var coarseG = new ChartMultiLevelLabel();

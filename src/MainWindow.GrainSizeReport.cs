@@ -246,7 +246,7 @@ namespace JalvaTra
                     dt1.Rows.Add(new object[] { 0.002, xo });
                     LineSeries series14 = new LineSeries()
                     {
-                        Interior = new SolidColorBrush(Color.FromRgb((byte)127, (byte)127, (byte)127)),
+                        Interior = new SolidColorBrush(Color.FromRgb(127, 127, 127)),
                         ListenPropertyChange = true,
                         ItemsSource = dt1,
                         XBindingPath = "opening",
@@ -265,7 +265,7 @@ namespace JalvaTra
                     dt2.Rows.Add(new object[] { 0.075, xo });
                     LineSeries series15 = new LineSeries()
                     {
-                        Interior = new SolidColorBrush(Color.FromRgb((byte)127, (byte)127, (byte)127)),
+                        Interior = new SolidColorBrush(Color.FromRgb(127, 127, 127)),
                         ListenPropertyChange = true,
                         ItemsSource = dt2,
                         XBindingPath = "opening",
@@ -284,7 +284,7 @@ namespace JalvaTra
                     dt3.Rows.Add(new object[] { 0.425, xo });
                     LineSeries series16 = new LineSeries()
                     {
-                        Interior = new SolidColorBrush(Color.FromRgb((byte)127, (byte)127, (byte)127)),
+                        Interior = new SolidColorBrush(Color.FromRgb(127, 127, 127)),
                         ListenPropertyChange = true,
                         ItemsSource = dt3,
                         XBindingPath = "opening",
@@ -303,7 +303,7 @@ namespace JalvaTra
                     dt4.Rows.Add(new object[] { 2, xo });
                     LineSeries series17 = new LineSeries()
                     {
-                        Interior = new SolidColorBrush(Color.FromRgb((byte)127, (byte)127, (byte)127)),
+                        Interior = new SolidColorBrush(Color.FromRgb(127, 127, 127)),
                         ListenPropertyChange = true,
                         ItemsSource = dt4,
                         XBindingPath = "opening",
@@ -322,7 +322,7 @@ namespace JalvaTra
                     dt5.Rows.Add(new object[] { 4.75, xo });
                     LineSeries series18 = new LineSeries()
                     {
-                        Interior = new SolidColorBrush(Color.FromRgb((byte)127, (byte)127, (byte)127)),
+                        Interior = new SolidColorBrush(Color.FromRgb(127, 127, 127)),
                         ListenPropertyChange = true,
                         ItemsSource = dt5,
                         XBindingPath = "opening",
@@ -341,7 +341,7 @@ namespace JalvaTra
                     dt6.Rows.Add(new object[] { 19, xo });
                     LineSeries series19 = new LineSeries()
                     {
-                        Interior = new SolidColorBrush(Color.FromRgb((byte)127, (byte)127, (byte)127)),
+                        Interior = new SolidColorBrush(Color.FromRgb(127, 127, 127)),
                         ListenPropertyChange = true,
                         ItemsSource = dt6,
                         XBindingPath = "opening",
@@ -360,7 +360,7 @@ namespace JalvaTra
                     dt7.Rows.Add(new object[] { 75, xo });
                     LineSeries series20 = new LineSeries()
                     {
-                        Interior = new SolidColorBrush(Color.FromRgb((byte)127, (byte)127, (byte)127)),
+                        Interior = new SolidColorBrush(Color.FromRgb(127, 127, 127)),
                         ListenPropertyChange = true,
                         ItemsSource = dt7,
                         XBindingPath = "opening",

@@ -36,7 +36,6 @@ namespace JalvaTra
             // not guarantee.
             for (int i = 0; i < Dset.Hydro.Rows.Count; i++)
             {
-                newid = 0;
                 newid = (int)Dset.Hydro.Rows[i]["ID"];
                 if (currentmaxid < newid)
                 {

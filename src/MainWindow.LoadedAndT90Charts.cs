@@ -76,9 +76,6 @@ namespace JalvaTra
                 if (exitcode == -1) { Licmanager.Content = "License Manager*"; };
             }
             maintab.Visibility = Visibility.Hidden;
-
-            Dset d = (Dset)FindResource("dset");
-
             Dset = (Dset)FindResource("dset");
 
             // This is a DataColumn expression, so the column is worked out again whenever uscs or

@@ -34,13 +34,13 @@ namespace JalvaTra
             cons4chart.Series.Clear();
             cons4chart.Header = "";
 
-            DataRowView abc = conssamplecombo.SelectedItem as DataRowView;
+            DataRowView sampleRow = conssamplecombo.SelectedItem as DataRowView;
 
-            if (abc == null || abc.Row.RowState == DataRowState.Detached)
+            if (sampleRow == null || sampleRow.Row.RowState == DataRowState.Detached)
             {
                 return;
             }
-            var Sample = abc["sample"].ToString();
+            var Sample = sampleRow["sample"].ToString();
 
             bool found = false;
 
@@ -242,16 +242,16 @@ namespace JalvaTra
                         if (Dset.consolidation1.Rows[i - 1]["t90"] != DBNull.Value & Dset.consolidation1.Rows[i - 1]["t90"].ToString() != "0")
                         {
                             Dset.consolidation1.Rows[i - 1]["t901"] = Math.Pow(Convert.ToDouble(Dset.consolidation1.Rows[i - 1]["htav"].ToString()), 2) * 848 / (4 * Convert.ToDouble(Dset.consolidation1.Rows[i - 1]["t90"].ToString()));
-                            double temp90 = Math.Pow(Convert.ToDouble(Dset.consolidation1.Rows[i - 1]["htav"].ToString()), 2) * 848 / (4 * Convert.ToDouble(Dset.consolidation1.Rows[i - 1]["t90"].ToString()));
-                            scatter90.Rows.Add(load.Rows[j]["p"], temp90);
+                            double cv90 = Math.Pow(Convert.ToDouble(Dset.consolidation1.Rows[i - 1]["htav"].ToString()), 2) * 848 / (4 * Convert.ToDouble(Dset.consolidation1.Rows[i - 1]["t90"].ToString()));
+                            scatter90.Rows.Add(load.Rows[j]["p"], cv90);
                         }
                         // Same form as the t90 case, with 197 in place of 848. For example, htav
                         // 20 with t50 5 gives 400 · 197 / 20 = 3940.
                         if (Dset.consolidation1.Rows[i - 1]["t50"] != DBNull.Value & Dset.consolidation1.Rows[i - 1]["t50"].ToString() != "0")
                         {
                             Dset.consolidation1.Rows[i - 1]["t501"] = Math.Pow(Convert.ToDouble(Dset.consolidation1.Rows[i - 1]["htav"].ToString()), 2) * 197 / (4 * Convert.ToDouble(Dset.consolidation1.Rows[i - 1]["t50"].ToString()));
-                            double temp50 = Math.Pow(Convert.ToDouble(Dset.consolidation1.Rows[i - 1]["htav"].ToString()), 2) * 197 / (4 * Convert.ToDouble(Dset.consolidation1.Rows[i - 1]["t50"].ToString()));
-                            scatter50.Rows.Add(load.Rows[j]["p"], temp50);
+                            double cv50 = Math.Pow(Convert.ToDouble(Dset.consolidation1.Rows[i - 1]["htav"].ToString()), 2) * 197 / (4 * Convert.ToDouble(Dset.consolidation1.Rows[i - 1]["t50"].ToString()));
+                            scatter50.Rows.Add(load.Rows[j]["p"], cv50);
                         }
 
                    
@@ -284,17 +284,17 @@ namespace JalvaTra
                 }
             }
 
-            double campa = 0;
-            double campb = 0;
-            double campc = 0;
-            double campd = 0;
-            double mincamp = 0;
-            double campp = 0;
-            double campr = 0;
-            double campx = 0;
-            double campy = 0;
-            double campz = 0;
-            double campo = 0;
+            double curvx = 0;
+            double curvy = 0;
+            double curvx2 = 0;
+            double maxcurvature = 0;
+            double minslope = 0;
+            double curvslope = 0;
+            double steepy2 = 0;
+            double steepx = 0;
+            double steepy = 0;
+            double steepx2 = 0;
+            double curvy2 = 0;
 
             double a;
             double b;
@@ -302,19 +302,19 @@ namespace JalvaTra
             // Fits piecewise cubic segments through the loading points. Each returned row gives
             // coefficients a to d valid over x1..x2, in local form y = a·u³ + b·u² + c·u + d with
             // u = x − x1.
-            var consolidation = NSpline.data(scatter, "x", "y", Sample);
-            DataTable consolidationspline95al = new DataTable();
-            consolidationspline95al.Columns.Add("x", typeof(double));
-            consolidationspline95al.Columns.Add("y", typeof(double));
+            var segments = NSpline.data(scatter, "x", "y", Sample);
+            DataTable loadingcurve = new DataTable();
+            loadingcurve.Columns.Add("x", typeof(double));
+            loadingcurve.Columns.Add("y", typeof(double));
 
             // The old preconsolidation pressure is cleared on every run, as cc and cs are below.
-            abc["conspc"] = DBNull.Value;
-            if (consolidation.Rows.Count > 0)
+            sampleRow["conspc"] = DBNull.Value;
+            if (segments.Rows.Count > 0)
             {
 
-                for (int r = 0; r < consolidation.Rows.Count; r++)
+                for (int r = 0; r < segments.Rows.Count; r++)
                 {
-                    DataRow row = consolidation.Rows[r];
+                    DataRow row = segments.Rows[r];
                     a = Convert.ToDouble(row["a"].ToString());
                     b = Convert.ToDouble(row["b"].ToString());
                     double c = Convert.ToDouble(row["c"].ToString());
@@ -326,7 +326,7 @@ namespace JalvaTra
                     // accumulation can drop the x2 end point itself.
                     for (double j = x1; j <= x2; j += 0.1)
                     {
-                        consolidationspline95al.Rows.Add(j, a * Math.Pow((j - x1), 3) + b * Math.Pow((j - x1), 2) + c * Math.Pow((j - x1), 1) + d);
+                        loadingcurve.Rows.Add(j, a * Math.Pow((j - x1), 3) + b * Math.Pow((j - x1), 2) + c * Math.Pow((j - x1), 1) + d);
                     }
                     for (double j = x1; j <= x2; j += 0.1)
                     {
@@ -336,33 +336,33 @@ namespace JalvaTra
                         {
                             double dy = 3 * a * Math.Pow((j - x1), 2) + 2 * b * Math.Pow((j - x1), 1) + c;
                             // Curvature κ = |y''| / (1 + y'²)^1.5. The point of greatest curvature
-                            // (campa, campb) is the start of the curvature construction for
+                            // (curvx, curvy) is the start of the curvature construction for
                             // preconsolidation pressure.
-                            double R = Math.Abs(6 * a * Math.Pow((j - x1), 1) + 2 * b) / (Math.Pow(1 + Math.Pow(3 * a * Math.Pow((j - x1), 2) + 2 * b * Math.Pow((j - x1), 1) + c, 2), 1.5));
+                            double curvature = Math.Abs(6 * a * Math.Pow((j - x1), 1) + 2 * b) / (Math.Pow(1 + Math.Pow(3 * a * Math.Pow((j - x1), 2) + 2 * b * Math.Pow((j - x1), 1) + c, 2), 1.5));
                             // Tracks the steepest negative slope, which marks the virgin
-                            // compression branch (campx, campy). mincamp starts at 0, so this is
+                            // compression branch (steepx, steepy). minslope starts at 0, so this is
                             // recorded only if some slope is negative.
-                            if (dy < mincamp)
+                            if (dy < minslope)
                             {
-                                mincamp = dy;
-                                campx = j;
-                                campy = a * Math.Pow((j - x1), 3) + b * Math.Pow((j - x1), 2) + c * Math.Pow((j - x1), 1) + d;
+                                minslope = dy;
+                                steepx = j;
+                                steepy = a * Math.Pow((j - x1), 3) + b * Math.Pow((j - x1), 2) + c * Math.Pow((j - x1), 1) + d;
 
                                 // A second point 0.01 further along gives the secant used to turn
                                 // each found point into a slope in ln p.
-                                campz = j + 0.01;
-                                campr = a * Math.Pow((j + 0.01 - x1), 3) + b * Math.Pow((j + 0.01 - x1), 2) + c * Math.Pow((j + 0.01 - x1), 1) + d;
+                                steepx2 = j + 0.01;
+                                steepy2 = a * Math.Pow((j + 0.01 - x1), 3) + b * Math.Pow((j + 0.01 - x1), 2) + c * Math.Pow((j + 0.01 - x1), 1) + d;
                             }
 
-                            if (R > campd)
+                            if (curvature > maxcurvature)
                             {
-                                campd = R;
-                                campp = dy;
-                                campa = j;
-                                campb = a * Math.Pow((j - x1), 3) + b * Math.Pow((j - x1), 2) + c * Math.Pow((j - x1), 1) + d;
+                                maxcurvature = curvature;
+                                curvslope = dy;
+                                curvx = j;
+                                curvy = a * Math.Pow((j - x1), 3) + b * Math.Pow((j - x1), 2) + c * Math.Pow((j - x1), 1) + d;
 
-                                campc = j + 0.01;
-                                campo = a * Math.Pow((j + 0.01 - x1), 3) + b * Math.Pow((j + 0.01 - x1), 2) + c * Math.Pow((j + 0.01 - x1), 1) + d;
+                                curvx2 = j + 0.01;
+                                curvy2 = a * Math.Pow((j + 0.01 - x1), 3) + b * Math.Pow((j + 0.01 - x1), 2) + c * Math.Pow((j + 0.01 - x1), 1) + d;
                             }
 
                         }
@@ -373,103 +373,103 @@ namespace JalvaTra
 
             // Zero doubles as "not found" for every tracked value. The construction is skipped
             // unless both the steepest-slope point and the max-curvature point were set.
-            if (campx != 0 && campy != 0 && mincamp != 0 && campa != 0 && campb != 0 && campp != 0)
+            if (steepx != 0 && steepy != 0 && minslope != 0 && curvx != 0 && curvy != 0 && curvslope != 0)
             {
 
-                DataTable max = new DataTable();
-                max.Columns.Add("x", typeof(double));
-                max.Columns.Add("y", typeof(double));
+                DataTable horizontal = new DataTable();
+                horizontal.Columns.Add("x", typeof(double));
+                horizontal.Columns.Add("y", typeof(double));
 
                 // Horizontal line through the point of maximum curvature, drawn over one unit of
                 // pressure.
-                max.Rows.Add(campa, campb);
-                max.Rows.Add(campa + 1, campb);
+                horizontal.Rows.Add(curvx, curvy);
+                horizontal.Rows.Add(curvx + 1, curvy);
 
                 // Tangent at maximum curvature, expressed as the slope of e against ln p.
-                double sm = (campo - campb) / Math.Log(campc / campa);
+                double tangentslope = (curvy2 - curvy) / Math.Log(curvx2 / curvx);
 
-                DataTable smm = new DataTable();
-                smm.Columns.Add("x", typeof(double));
-                smm.Columns.Add("y", typeof(double));
-                smm.Rows.Add(campa, campb);
-                smm.Rows.Add(campa + 1, sm * Math.Log(campa + 1) + campb - sm * Math.Log(campa));
+                DataTable tangent = new DataTable();
+                tangent.Columns.Add("x", typeof(double));
+                tangent.Columns.Add("y", typeof(double));
+                tangent.Rows.Add(curvx, curvy);
+                tangent.Rows.Add(curvx + 1, tangentslope * Math.Log(curvx + 1) + curvy - tangentslope * Math.Log(curvx));
 
-                double b2 = campa + 1;
-                // The bisector's y at b2 is the mean of the tangent's y and the horizontal's y
-                // (campb), so s2 is the slope of the line that halves the angle between them.
-                double yb2 = (sm * Math.Log(campa + 1) + campb - sm * Math.Log(campa) + campb) / 2;
+                double bisectorx = curvx + 1;
+                // The bisector's y at bisectorx is the mean of the tangent's y and the horizontal's y
+                // (curvy), so bisectorslope is the slope of the line that halves the angle between them.
+                double bisectory = (tangentslope * Math.Log(curvx + 1) + curvy - tangentslope * Math.Log(curvx) + curvy) / 2;
 
-                double s2 = (yb2 - campb) / Math.Log(b2 / campa);
+                double bisectorslope = (bisectory - curvy) / Math.Log(bisectorx / curvx);
 
-                DataTable s22 = new DataTable();
-                s22.Columns.Add("x", typeof(double));
-                s22.Columns.Add("y", typeof(double));
-                s22.Rows.Add(campa, campb);
-                s22.Rows.Add(campa + 1, s2 * Math.Log(campa + 1) + yb2 - s2 * Math.Log(b2));
+                DataTable bisector = new DataTable();
+                bisector.Columns.Add("x", typeof(double));
+                bisector.Columns.Add("y", typeof(double));
+                bisector.Rows.Add(curvx, curvy);
+                bisector.Rows.Add(curvx + 1, bisectorslope * Math.Log(curvx + 1) + bisectory - bisectorslope * Math.Log(bisectorx));
 
-                double s1 = (campr - campy) / Math.Log(campz / campx);
+                double steepslope = (steepy2 - steepy) / Math.Log(steepx2 / steepx);
 
-                DataTable s11 = new DataTable();
-                s11.Columns.Add("x", typeof(double));
-                s11.Columns.Add("y", typeof(double));
-                s11.Rows.Add(campx, campy);
-                s11.Rows.Add(campa, s1 * Math.Log(campa) + campy - s1 * Math.Log(campx));
+                DataTable steepline = new DataTable();
+                steepline.Columns.Add("x", typeof(double));
+                steepline.Columns.Add("y", typeof(double));
+                steepline.Rows.Add(steepx, steepy);
+                steepline.Rows.Add(curvx, steepslope * Math.Log(curvx) + steepy - steepslope * Math.Log(steepx));
 
                 // Preconsolidation pressure is the intersection of the bisector with the line
                 // through the steepest point, solved in ln p and then exponentiated. Nearly equal
-                // s1 and s2 make this blow up.
-                double pcu = Math.Exp((yb2 - s2 * Math.Log(b2) - (campy - s1 * Math.Log(campx))) / (s1 - s2));
+                // steepslope and bisectorslope make this blow up.
+                double pcu = Math.Exp((bisectory - bisectorslope * Math.Log(bisectorx) - (steepy - steepslope * Math.Log(steepx))) / (steepslope - bisectorslope));
 
-                abc["conspc"] = pcu;
+                sampleRow["conspc"] = pcu;
 
-                LineSeries maxchart = new LineSeries()
+                LineSeries horizontalseries = new LineSeries()
                 {
                     Interior = Brushes.Black,
-                    ItemsSource = max,
+                    ItemsSource = horizontal,
                     XBindingPath = "x",
                     YBindingPath = "y"
                 };
 
-                LineSeries smm1chart = new LineSeries()
+                LineSeries tangentseries = new LineSeries()
                 {
                     Interior = Brushes.Black,
-                    ItemsSource = smm,
+                    ItemsSource = tangent,
                     XBindingPath = "x",
                     YBindingPath = "y"
                 };
-                LineSeries s22chart = new LineSeries()
+                LineSeries bisectorseries = new LineSeries()
                 {
                     Interior = Brushes.Black,
-                    ItemsSource = s22,
+                    ItemsSource = bisector,
                     XBindingPath = "x",
                     YBindingPath = "y"
                 };
-                LineSeries s11chart = new LineSeries()
+                LineSeries steeplineseries = new LineSeries()
                 {
                     Interior = Brushes.Black,
-                    ItemsSource = s11,
+                    ItemsSource = steepline,
                     XBindingPath = "x",
                     YBindingPath = "y"
                 };
 
 
-                cons3chart.Series.Add(maxchart);
-                cons3chart.Series.Add(smm1chart);
-                cons3chart.Series.Add(s22chart);
-                cons3chart.Series.Add(s11chart);
+                cons3chart.Series.Add(horizontalseries);
+                cons3chart.Series.Add(tangentseries);
+                cons3chart.Series.Add(bisectorseries);
+                cons3chart.Series.Add(steeplineseries);
 
             }
 
-            LineSeries consolidationspline95chart95al = new LineSeries()
+            LineSeries loadingcurveseries = new LineSeries()
             {
                 ListenPropertyChange = false,
-                ItemsSource = consolidationspline95al,
+                ItemsSource = loadingcurve,
 
                 XBindingPath = "x",
                 YBindingPath = "y"
             };
 
-            ScatterSeries consolidationscatter95chart95al = new ScatterSeries()
+            ScatterSeries loadingpointseries = new ScatterSeries()
             {
                 ScatterWidth = 8,
                 ScatterHeight = 8,
@@ -479,14 +479,14 @@ namespace JalvaTra
                 YBindingPath = "y"
             };
 
-            SplineSeries consolidationspline95chart95al1 = new SplineSeries()
+            SplineSeries unloadingcurveseries = new SplineSeries()
             {
                 ListenPropertyChange = false,
                 ItemsSource = spline,
                 XBindingPath = "x",
                 YBindingPath = "y"
             };
-            ScatterSeries consolidationscatter95chart95al1 = new ScatterSeries()
+            ScatterSeries unloadingpointseries = new ScatterSeries()
             {
                 ScatterWidth = 8,
                 ScatterHeight = 8,
@@ -496,7 +496,7 @@ namespace JalvaTra
                 YBindingPath = "y"
             };
 
-            SplineSeries consolidationspline90chart95al = new SplineSeries()
+            SplineSeries cv90curveseries = new SplineSeries()
             {
                 ListenPropertyChange = false,
                 Label = "From t90",
@@ -504,7 +504,7 @@ namespace JalvaTra
                 XBindingPath = "x",
                 YBindingPath = "y"
             };
-            ScatterSeries consolidationscatter90chart95al = new ScatterSeries()
+            ScatterSeries cv90pointseries = new ScatterSeries()
             {
                 ScatterWidth = 8,
                 ScatterHeight = 8,
@@ -514,7 +514,7 @@ namespace JalvaTra
                 YBindingPath = "y"
             };
 
-            SplineSeries consolidationspline50chart95al = new SplineSeries()
+            SplineSeries cv50curveseries = new SplineSeries()
             {
                 ListenPropertyChange = false,
                 Label = "From t50",
@@ -522,7 +522,7 @@ namespace JalvaTra
                 XBindingPath = "x",
                 YBindingPath = "y"
             };
-            ScatterSeries consolidationscatter50chart95al = new ScatterSeries()
+            ScatterSeries cv50pointseries = new ScatterSeries()
             {
                 ScatterWidth = 8,
                 ScatterHeight = 8,
@@ -538,17 +538,17 @@ namespace JalvaTra
             cons4chart.Header = Sample;
 
 
-            cons4chart.Series.Add(consolidationspline90chart95al);
-            cons4chart.Series.Add(consolidationscatter90chart95al);
-            cons4chart.Series.Add(consolidationspline50chart95al);
-            cons4chart.Series.Add(consolidationscatter50chart95al);
+            cons4chart.Series.Add(cv90curveseries);
+            cons4chart.Series.Add(cv90pointseries);
+            cons4chart.Series.Add(cv50curveseries);
+            cons4chart.Series.Add(cv50pointseries);
 
-            cons3chart.Series.Add(consolidationspline95chart95al);
-            cons3chart.Series.Add(consolidationscatter95chart95al);
-            cons3chart.Series.Add(consolidationspline95chart95al1);
-            cons3chart.Series.Add(consolidationscatter95chart95al1);
+            cons3chart.Series.Add(loadingcurveseries);
+            cons3chart.Series.Add(loadingpointseries);
+            cons3chart.Series.Add(unloadingcurveseries);
+            cons3chart.Series.Add(unloadingpointseries);
 
-            abc["conscc"] = DBNull.Value;
+            sampleRow["conscc"] = DBNull.Value;
             DataView scatterview = scatter.DefaultView;
             scatterview.Sort = "x ASC";
             DataTable scattersorted = scatterview.ToTable();
@@ -562,10 +562,10 @@ namespace JalvaTra
                 double y2 = (double)scattersorted.Rows[scattersorted.Rows.Count - 2]["y"];
                 double x1 = (double)scattersorted.Rows[scattersorted.Rows.Count - 3]["x"];
                 double x2 = (double)scattersorted.Rows[scattersorted.Rows.Count - 2]["x"];
-                abc["conscc"] = (y1 - y2) / Math.Log10(x2 / x1);
+                sampleRow["conscc"] = (y1 - y2) / Math.Log10(x2 / x1);
             }
 
-            abc["conscs"] = DBNull.Value;
+            sampleRow["conscs"] = DBNull.Value;
             DataView splineview = spline.DefaultView;
             splineview.Sort = "x ASC";
             DataTable splinesorted = splineview.ToTable();
@@ -577,7 +577,7 @@ namespace JalvaTra
                 double y2 = (double)splinesorted.Rows[splinesorted.Rows.Count - 1]["y"];
                 double x1 = (double)splinesorted.Rows[splinesorted.Rows.Count - 2]["x"];
                 double x2 = (double)splinesorted.Rows[splinesorted.Rows.Count - 1]["x"];
-                abc["conscs"] = (y1 - y2) / Math.Log10(x2 / x1);
+                sampleRow["conscs"] = (y1 - y2) / Math.Log10(x2 / x1);
             }
 
         }

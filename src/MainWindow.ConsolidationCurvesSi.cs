@@ -47,16 +47,16 @@ namespace JalvaTra
             this.cons4chart1.Header = "";
 
 
-            DataRowView myData = consssamplecombo1.SelectedItem as DataRowView;
-            if (myData == null)
+            DataRowView sampleRow = consssamplecombo1.SelectedItem as DataRowView;
+            if (sampleRow == null)
             {
                 return;
             }
           
-            string sSample = myData["sample"].ToString();
+            string sSample = sampleRow["sample"].ToString();
 
-            bool flag = false;
-            var dhvonehundredtwenty5kpa = 0d;
+            bool found = false;
+            var hs = 0d;
 
             var q = this.Dset.consloadp1.AsEnumerable()
             .Where(row => row.RowState != DataRowState.Deleted && row.Field<string>("sample") == sSample)
@@ -128,19 +128,19 @@ namespace JalvaTra
                 timingunload.Rows.Add(p3.t, p3.p, p3.verticaldialread, p3.load);
             }
 
-            var dchart1 = new DataTable();
-            dchart1.Columns.Add("x", typeof(double));
-            dchart1.Columns.Add("y", typeof(double));
-            dchart1.Columns.Add("sample", typeof(string));
-            var dchartone = new DataTable();
-            dchartone.Columns.Add("x", typeof(double));
-            dchartone.Columns.Add("y", typeof(double));
-            var dchartondcc = new DataTable();
-            dchartondcc.Columns.Add("x", typeof(double));
-            dchartondcc.Columns.Add("y", typeof(double));
-            var dchartone2 = new DataTable();
-            dchartone2.Columns.Add("x", typeof(double));
-            dchartone2.Columns.Add("y", typeof(double));
+            var scatter = new DataTable();
+            scatter.Columns.Add("x", typeof(double));
+            scatter.Columns.Add("y", typeof(double));
+            scatter.Columns.Add("sample", typeof(string));
+            var spline = new DataTable();
+            spline.Columns.Add("x", typeof(double));
+            spline.Columns.Add("y", typeof(double));
+            var scatter50 = new DataTable();
+            scatter50.Columns.Add("x", typeof(double));
+            scatter50.Columns.Add("y", typeof(double));
+            var scatter90 = new DataTable();
+            scatter90.Columns.Add("x", typeof(double));
+            scatter90.Columns.Add("y", typeof(double));
 
             var rows = loading.Rows.Count + unloading.Rows.Count;
             for (int i = 0; i < this.Dset.consolidation11.Rows.Count; i++)
@@ -149,7 +149,7 @@ namespace JalvaTra
                 { 
                     // The p = 0 row of the sample anchors the calculation. It is matched by its
                     // text form "0", and hv must already be filled there or the method stops. Its
-                    // htf minus hv is kept as dhvonehundredtwenty5kpa and serves as the solids
+                    // htf minus hv is kept as hs and serves as the solids
                     // height in every void ratio below (e = hv / that height).
                     if (this.Dset.consolidation11.Rows[i]["sample"].ToString() == sSample && this.Dset.consolidation11.Rows[i]["p"].ToString() == "0")
                     {
@@ -157,10 +157,10 @@ namespace JalvaTra
                         {
                             return;
                         }
-                        dhvonehundredtwenty5kpa = Convert.ToDouble(this.Dset.consolidation11.Rows[i]["htf"].ToString()) - Convert.ToDouble(this.Dset.consolidation11.Rows[i]["hv"].ToString());
+                        hs = Convert.ToDouble(this.Dset.consolidation11.Rows[i]["htf"].ToString()) - Convert.ToDouble(this.Dset.consolidation11.Rows[i]["hv"].ToString());
                         // The derived columns are blanked on the 2 × (loading + unloading) rows
                         // that follow the p = 0 row, so stale values from an earlier pass do not
-                        // survive. This happens only when that many rows exist. Otherwise flag
+                        // survive. This happens only when that many rows exist. Otherwise found
                         // stays false and nothing is computed or drawn.
                         if (this.Dset.consolidation11.Rows.Count - 1 >= i + 2 * rows)
                         {
@@ -174,13 +174,13 @@ namespace JalvaTra
                                 this.Dset.consolidation11.Rows[i + j][11] = DBNull.Value;
                                 this.Dset.consolidation11.Rows[i + j][12] = DBNull.Value;
                             }
-                            flag = true;
+                            found = true;
                             break;
                         }
                     }
                 }
             }
-            if (flag == false)
+            if (found == false)
             {
                 return;
             }
@@ -204,21 +204,21 @@ namespace JalvaTra
                                 // htf of 20 and a rise of 0.5 give htf 19.5. With a solids height
                                 // of 10, that gives hv 9.5 and e 0.95.
                                 this.Dset.consolidation11.Rows[i - 1]["deltah"] = Convert.ToDouble(this.Dset.consolidation11.Rows[i]["fdialread"]) - Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["fdialread"]);
-                                var ff = Convert.ToDouble(this.Dset.consolidation11.Rows[i]["fdialread"]) - Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["fdialread"]);
-                                this.Dset.consolidation11.Rows[i]["htf"] = Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["htf"]) - ff;
-                                double gg = Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["htf"]) - ff;
-                                this.Dset.consolidation11.Rows[i]["hv"] = gg - dhvonehundredtwenty5kpa;
-                                this.Dset.consolidation11.Rows[i]["e"] = (gg - dhvonehundredtwenty5kpa) / dhvonehundredtwenty5kpa;
+                                var deltah = Convert.ToDouble(this.Dset.consolidation11.Rows[i]["fdialread"]) - Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["fdialread"]);
+                                this.Dset.consolidation11.Rows[i]["htf"] = Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["htf"]) - deltah;
+                                double htf = Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["htf"]) - deltah;
+                                this.Dset.consolidation11.Rows[i]["hv"] = htf - hs;
+                                this.Dset.consolidation11.Rows[i]["e"] = (htf - hs) / hs;
                                 // htav is the mean of the heights before and after the step, and
                                 // it is stored on the interval row.
                                 this.Dset.consolidation11.Rows[i - 1]["htav"] = Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["htf"]) / 2 + Convert.ToDouble(this.Dset.consolidation11.Rows[i]["htf"]) / 2;
 
 
-                                dchart1.Rows.Add(loading.Rows[j]["p"], (gg - dhvonehundredtwenty5kpa) / dhvonehundredtwenty5kpa, sSample);
-                                // The last loading point is also put into dchartone, so the
+                                scatter.Rows.Add(loading.Rows[j]["p"], (htf - hs) / hs, sSample);
+                                // The last loading point is also put into spline, so the
                                 // unloading curve starts at the peak pressure.
                                 if (j == loading.Rows.Count - 1)
-                                {dchartone.Rows.Add(loading.Rows[j]["p"], (gg - dhvonehundredtwenty5kpa) / dhvonehundredtwenty5kpa); }
+                                {spline.Rows.Add(loading.Rows[j]["p"], (htf - hs) / hs); }
 
                                 // The step is skipped when t90 is empty or "0", which avoids a
                                 // division by zero.
@@ -229,8 +229,8 @@ namespace JalvaTra
                                     // 1000 × 0.848. For example, htav 20 and t90 10 give 400 × 848
                                     // / 40 = 8480.
                                     this.Dset.consolidation11.Rows[i - 1]["t901"] = Math.Pow(Convert.ToDouble(this.Dset.consolidation11.Rows[i - 1]["htav"].ToString()), 2) * 848 / (4 * Convert.ToDouble(this.Dset.consolidation11.Rows[i - 1]["t90"].ToString()));
-                                    var final = Math.Pow(Convert.ToDouble(this.Dset.consolidation11.Rows[i - 1]["htav"].ToString()), 2) * 848 / (4 * Convert.ToDouble(this.Dset.consolidation11.Rows[i - 1]["t90"].ToString()));
-                                    dchartone2.Rows.Add(loading.Rows[j]["p"], final);
+                                    var cv90 = Math.Pow(Convert.ToDouble(this.Dset.consolidation11.Rows[i - 1]["htav"].ToString()), 2) * 848 / (4 * Convert.ToDouble(this.Dset.consolidation11.Rows[i - 1]["t90"].ToString()));
+                                    scatter90.Rows.Add(loading.Rows[j]["p"], cv90);
                                 }
 
 
@@ -239,9 +239,9 @@ namespace JalvaTra
                                     // The same form from t50 uses 197 (1000 × 0.197) in place of
                                     // 848.
                                     this.Dset.consolidation11.Rows[i - 1]["t501"] = Math.Pow(Convert.ToDouble(this.Dset.consolidation11.Rows[i - 1]["htav"].ToString()), 2) * 197 / (4 * Convert.ToDouble(this.Dset.consolidation11.Rows[i - 1]["t50"].ToString()));
-                                    var final2 = Math.Pow(Convert.ToDouble(this.Dset.consolidation11.Rows[i - 1]["htav"].ToString()), 2) * 197 / (4 * Convert.ToDouble(this.Dset.consolidation11.Rows[i - 1]["t50"].ToString()));
+                                    var cv50 = Math.Pow(Convert.ToDouble(this.Dset.consolidation11.Rows[i - 1]["htav"].ToString()), 2) * 197 / (4 * Convert.ToDouble(this.Dset.consolidation11.Rows[i - 1]["t50"].ToString()));
 
-                                    dchartondcc.Rows.Add(loading.Rows[j]["p"], final2);
+                                    scatter50.Rows.Add(loading.Rows[j]["p"], cv50);
 
                                 }
                             }
@@ -252,42 +252,42 @@ namespace JalvaTra
                     if (this.Dset.consolidation11.Rows[i].RowState != DataRowState.Deleted)
                     {
                         // An unloading step is used only when fdialread has fallen since i-2. Its
-                        // void ratios go to dchartone only, not to the loading curve.
+                        // void ratios go to spline only, not to the loading curve.
                         if (this.Dset.consolidation11.Rows[i]["sample"].ToString() == sSample && this.Dset.consolidation11.Rows[i]["p"] != DBNull.Value && Math.Abs((double)this.Dset.consolidation11.Rows[i]["p"] - (double)unloading.Rows[j]["p"]) < 0.01 & this.Dset.consolidation11.Rows[i]["loading"].ToString() == "unloading")
                             if (this.Dset.consolidation11.Rows[i - 1].RowState != DataRowState.Deleted && this.Dset.consolidation11.Rows[i - 2].RowState != DataRowState.Deleted && this.Dset.consolidation11.Rows[i]["fdialread"] != DBNull.Value & this.Dset.consolidation11.Rows[i - 2]["fdialread"] != DBNull.Value & this.Dset.consolidation11.Rows[i - 2]["htf"] != DBNull.Value && Convert.ToDouble(this.Dset.consolidation11.Rows[i]["fdialread"]) < Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["fdialread"]))
                             {
 
                                 this.Dset.consolidation11.Rows[i - 1]["deltah"] = Convert.ToDouble(this.Dset.consolidation11.Rows[i]["fdialread"]) - Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["fdialread"]);
-                                var ff = Convert.ToDouble(this.Dset.consolidation11.Rows[i]["fdialread"]) - Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["fdialread"]);
-                                this.Dset.consolidation11.Rows[i]["htf"] = Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["htf"]) - ff;
-                                double gg = Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["htf"]) - ff;
-                                this.Dset.consolidation11.Rows[i]["hv"] = gg - dhvonehundredtwenty5kpa;
-                                this.Dset.consolidation11.Rows[i]["e"] = (gg - dhvonehundredtwenty5kpa) / dhvonehundredtwenty5kpa;
+                                var deltah = Convert.ToDouble(this.Dset.consolidation11.Rows[i]["fdialread"]) - Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["fdialread"]);
+                                this.Dset.consolidation11.Rows[i]["htf"] = Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["htf"]) - deltah;
+                                double htf = Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["htf"]) - deltah;
+                                this.Dset.consolidation11.Rows[i]["hv"] = htf - hs;
+                                this.Dset.consolidation11.Rows[i]["e"] = (htf - hs) / hs;
                                 this.Dset.consolidation11.Rows[i - 1]["htav"] = Convert.ToDouble(this.Dset.consolidation11.Rows[i - 2]["htf"]) / 2 + Convert.ToDouble(this.Dset.consolidation11.Rows[i]["htf"]) / 2;
 
-                                dchartone.Rows.Add(unloading.Rows[j]["p"], (gg - dhvonehundredtwenty5kpa) / dhvonehundredtwenty5kpa);
+                                spline.Rows.Add(unloading.Rows[j]["p"], (htf - hs) / hs);
                             }
                     }
                 }
             }
 
-            double sellos = 0, sideltalos = 0, schleft = 0, scwleft = 0, scwright = 0, sckleft = 0, scai = 0, scai2 = 0, pc = 0, cc = 0, kc = 0;
+            double steepx = 0, maxslope = 0, curvslope = 0, steepy2 = 0, curvy = 0, curvy2 = 0, steepy = 0, steepx2 = 0, curvx = 0, curvx2 = 0, maxcurvature = 0;
 
 
             // Each returned row is read as a cubic piece a(x−x1)³ + b(x−x1)² + c(x−x1) + d, valid
             // from x1 to x2.
-            var dregression = NSpline.data(dchart1, "x", "y", sSample);
+            var segments = NSpline.data(scatter, "x", "y", sSample);
 
-            DataTable finaldfreg = new DataTable();
-            finaldfreg.Columns.Add("x", typeof(double));
-            finaldfreg.Columns.Add("y", typeof(double));
+            DataTable loadingcurve = new DataTable();
+            loadingcurve.Columns.Add("x", typeof(double));
+            loadingcurve.Columns.Add("y", typeof(double));
 
 
             // The old siconspc is cleared on every run, as siconscc and siconscs are below.
-            myData["siconspc"] = DBNull.Value;
-            for (int j = 0; j < dregression.Rows.Count; j++)
+            sampleRow["siconspc"] = DBNull.Value;
+            for (int j = 0; j < segments.Rows.Count; j++)
             {
-                DataRow row = dregression.Rows[j];
+                DataRow row = segments.Rows[j];
                 double A = Convert.ToDouble(row["a"].ToString());
                 double B = Convert.ToDouble(row["b"].ToString());
                 double C = Convert.ToDouble(row["c"].ToString());
@@ -300,7 +300,7 @@ namespace JalvaTra
                 // x1 is a multiple of 5.
                 for (double x = x1; x <= x2; x += 5)
                 {
-                    finaldfreg.Rows.Add(x, (A * Math.Pow(x - x1, 3) + B * Math.Pow(x - x1, 2) + C * Math.Pow(x - x1, 1) + D));
+                    loadingcurve.Rows.Add(x, (A * Math.Pow(x - x1, 3) + B * Math.Pow(x - x1, 2) + C * Math.Pow(x - x1, 1) + D));
                 }
 
                 // The scan steps 1 unit at a time and skips the last 0.02 before x2, so the 0.01
@@ -310,30 +310,30 @@ namespace JalvaTra
                     if (!(x >= x2 - 0.02))
 
                     {
-                        var s12 = Math.Abs((A * Math.Pow(x + 0.01 - x1, 3) + B * Math.Pow(x + 0.01 - x1, 2) + C * Math.Pow(x + 0.01 - x1, 1) + D - (A * Math.Pow(x - x1, 3) + B * Math.Pow(x - x1, 2) + C * Math.Pow(x - x1, 1) + D)) / (Math.Log(x + 0.01 - x1) - Math.Log((x) - x1)));
-                        // c is the curvature |y''| / (1 + y'²)^1.5. The point with the largest
-                        // value over all pieces becomes pc, with scwright as its height and a
-                        // second point 0.01 to the right (cc, sckleft).
-                        var c = Math.Abs((6 * A * Math.Pow(x - x1, 1) + 2 * B) / Math.Pow(1 + Math.Pow(3 * A * Math.Pow(x - x1, 2) + 2 * B * Math.Pow(x - x1, 1) + C, 2), 3d / 2d));
-                        // The point with the largest s12 over all pieces marks the steep part of
-                        // the curve (sellos, scai), and a second point 0.01 to the right (scai2,
-                        // scwleft) fixes its slope.
-                        if (s12 > sideltalos)
+                        var slope = Math.Abs((A * Math.Pow(x + 0.01 - x1, 3) + B * Math.Pow(x + 0.01 - x1, 2) + C * Math.Pow(x + 0.01 - x1, 1) + D - (A * Math.Pow(x - x1, 3) + B * Math.Pow(x - x1, 2) + C * Math.Pow(x - x1, 1) + D)) / (Math.Log(x + 0.01 - x1) - Math.Log((x) - x1)));
+                        // curvature is |y''| / (1 + y'²)^1.5. The point with the largest
+                        // value over all pieces becomes curvx, with curvy as its height and a
+                        // second point 0.01 to the right (curvx2, curvy2).
+                        var curvature = Math.Abs((6 * A * Math.Pow(x - x1, 1) + 2 * B) / Math.Pow(1 + Math.Pow(3 * A * Math.Pow(x - x1, 2) + 2 * B * Math.Pow(x - x1, 1) + C, 2), 3d / 2d));
+                        // The point with the largest slope over all pieces marks the steep part of
+                        // the curve (steepx, steepy), and a second point 0.01 to the right (steepx2,
+                        // steepy2) fixes its slope.
+                        if (slope > maxslope)
                         {
-                            sideltalos = s12;
-                            sellos = x;
-                            scai = (A * Math.Pow(x - x1, 3) + B * Math.Pow(x - x1, 2) + C * Math.Pow(x - x1, 1) + D);
-                            scai2 = x + 0.01;
-                            scwleft = A * Math.Pow((x + 0.01) - x1, 3) + B * Math.Pow((x + 0.01) - x1, 2) + C * Math.Pow((x + 0.01) - x1, 1) + D;
+                            maxslope = slope;
+                            steepx = x;
+                            steepy = (A * Math.Pow(x - x1, 3) + B * Math.Pow(x - x1, 2) + C * Math.Pow(x - x1, 1) + D);
+                            steepx2 = x + 0.01;
+                            steepy2 = A * Math.Pow((x + 0.01) - x1, 3) + B * Math.Pow((x + 0.01) - x1, 2) + C * Math.Pow((x + 0.01) - x1, 1) + D;
                         }
-                        if (c > kc)
+                        if (curvature > maxcurvature)
                         {
-                            kc = c;
-                            schleft = s12;
-                            pc = x;
-                            scwright = A * Math.Pow(x - x1, 3) + B * Math.Pow(x - x1, 2) + C * Math.Pow(x - x1, 1) + D;
-                            cc = x + 0.01;
-                            sckleft = A * Math.Pow((x + 0.01) - x1, 3) + B * Math.Pow((x + 0.01) - x1, 2) + C * Math.Pow((x + 0.01) - x1, 1) + D;
+                            maxcurvature = curvature;
+                            curvslope = slope;
+                            curvx = x;
+                            curvy = A * Math.Pow(x - x1, 3) + B * Math.Pow(x - x1, 2) + C * Math.Pow(x - x1, 1) + D;
+                            curvx2 = x + 0.01;
+                            curvy2 = A * Math.Pow((x + 0.01) - x1, 3) + B * Math.Pow((x + 0.01) - x1, 2) + C * Math.Pow((x + 0.01) - x1, 1) + D;
                         }
 
                     }
@@ -344,158 +344,158 @@ namespace JalvaTra
 
             // The construction is drawn and siconspc is set only when both searches found a
             // nonzero point.
-            if (sellos != 0 & scai != 0 & schleft != 0 & pc != 0 & scwright != 0 & sideltalos != 0)
+            if (steepx != 0 & steepy != 0 & curvslope != 0 & curvx != 0 & curvy != 0 & maxslope != 0)
             {
 
-                DataTable stepone = new DataTable();
-                stepone.Columns.Add("x", typeof(double));
-                stepone.Columns.Add("y", typeof(double));
+                DataTable horizontal = new DataTable();
+                horizontal.Columns.Add("x", typeof(double));
+                horizontal.Columns.Add("y", typeof(double));
                 // Horizontal line from the point of greatest curvature, drawn 110 pressure units
                 // long.
-                stepone.Rows.Add(pc, scwright);
-                stepone.Rows.Add(pc + 110, scwright);
+                horizontal.Rows.Add(curvx, curvy);
+                horizontal.Rows.Add(curvx + 110, curvy);
 
 
-                // Slope of the curve at pc per unit of ln p, taken over the 0.01 step. stepone2
-                // draws that tangent out to pc + 110.
-                var steponeafterpc = (sckleft - scwright) / Math.Log(cc / pc);
-                DataTable stepone2 = new DataTable();
-                stepone2.Columns.Add("x", typeof(double));
-                stepone2.Columns.Add("y", typeof(double));
-                stepone2.Rows.Add(pc, scwright);
-                stepone2.Rows.Add(pc + 110, steponeafterpc * Math.Log(pc + 110) + scwright - steponeafterpc * Math.Log(pc));
-                var kway22 = pc + 110;
-                // e averages the heights of the tangent and the horizontal line at pc + 110. The
-                // line through pc and that midpoint is the bisector drawn as steptwo.
-                var e = (steponeafterpc * Math.Log(pc + 110) + scwright - steponeafterpc * Math.Log(pc) + scwright) / 2;
-                var steptwoafterpc = (e - scwright) / Math.Log(kway22 / pc);
-                DataTable steptwo = new DataTable();
-                steptwo.Columns.Add("x", typeof(double));
-                steptwo.Columns.Add("y", typeof(double));
-                steptwo.Rows.Add(pc, scwright);
-                steptwo.Rows.Add(pc + 110, steptwoafterpc * Math.Log(pc + 110) + e - steptwoafterpc * Math.Log(kway22));
+                // Slope of the curve at curvx per unit of ln p, taken over the 0.01 step. tangent
+                // draws that line out to curvx + 110.
+                var tangentslope = (curvy2 - curvy) / Math.Log(curvx2 / curvx);
+                DataTable tangent = new DataTable();
+                tangent.Columns.Add("x", typeof(double));
+                tangent.Columns.Add("y", typeof(double));
+                tangent.Rows.Add(curvx, curvy);
+                tangent.Rows.Add(curvx + 110, tangentslope * Math.Log(curvx + 110) + curvy - tangentslope * Math.Log(curvx));
+                var bisectorx = curvx + 110;
+                // bisectory averages the heights of the tangent and the horizontal line at curvx + 110. The
+                // line through curvx and that midpoint is the bisector.
+                var bisectory = (tangentslope * Math.Log(curvx + 110) + curvy - tangentslope * Math.Log(curvx) + curvy) / 2;
+                var bisectorslope = (bisectory - curvy) / Math.Log(bisectorx / curvx);
+                DataTable bisector = new DataTable();
+                bisector.Columns.Add("x", typeof(double));
+                bisector.Columns.Add("y", typeof(double));
+                bisector.Rows.Add(curvx, curvy);
+                bisector.Rows.Add(curvx + 110, bisectorslope * Math.Log(curvx + 110) + bisectory - bisectorslope * Math.Log(bisectorx));
 
-                // Slope of the steep part per unit of ln p. kway extends that line back from
-                // sellos to pc.
-                var ess = (scwleft - scai) / Math.Log(scai2 / sellos);
-                DataTable kway = new DataTable();
-                kway.Columns.Add("x", typeof(double));
-                kway.Columns.Add("y", typeof(double));
-                kway.Rows.Add(sellos, scai);
-                kway.Rows.Add(pc, ess * Math.Log(pc) + scai - ess * Math.Log(sellos));
+                // Slope of the steep part per unit of ln p. steepline extends that line back from
+                // steepx to curvx.
+                var steepslope = (steepy2 - steepy) / Math.Log(steepx2 / steepx);
+                DataTable steepline = new DataTable();
+                steepline.Columns.Add("x", typeof(double));
+                steepline.Columns.Add("y", typeof(double));
+                steepline.Rows.Add(steepx, steepy);
+                steepline.Rows.Add(curvx, steepslope * Math.Log(curvx) + steepy - steepslope * Math.Log(steepx));
 
 
                 // Both lines have the form y = slope · ln p + intercept. Setting them equal gives
-                // ln p = (bisector intercept − steep-line intercept) / (ess − steptwoafterpc), and
+                // ln p = (bisector intercept − steep-line intercept) / (steepslope − bisectorslope), and
                 // its exponential is stored as the preconsolidation pressure.
-                var intersectionx = Math.Exp((e - steptwoafterpc * Math.Log(kway22) - (scai - ess * Math.Log(sellos))) / (ess - steptwoafterpc)); //x
+                var intersectionx = Math.Exp((bisectory - bisectorslope * Math.Log(bisectorx) - (steepy - steepslope * Math.Log(steepx))) / (steepslope - bisectorslope)); //x
 
-                myData["siconspc"] = intersectionx;
+                sampleRow["siconspc"] = intersectionx;
 
 
-                var chart1a = new LineSeries()
+                var horizontalseries = new LineSeries()
                 {
                     Interior = System.Windows.Media.Brushes.Black,
-                    ItemsSource = stepone,
+                    ItemsSource = horizontal,
                     XBindingPath = "x",
                     YBindingPath = "y"
                 };
-                var chart1b = new LineSeries()
+                var tangentseries = new LineSeries()
                 {
                     Interior = System.Windows.Media.Brushes.Black,
-                    ItemsSource = stepone2,
+                    ItemsSource = tangent,
                     XBindingPath = "x",
                     YBindingPath = "y"
                 };
-                var chart1c = new LineSeries()
+                var bisectorseries = new LineSeries()
                 {
                     Interior = System.Windows.Media.Brushes.Black,
-                    ItemsSource = steptwo,
+                    ItemsSource = bisector,
                     XBindingPath = "x",
                     YBindingPath = "y"
                 };
-                var chart1d = new LineSeries()
+                var steeplineseries = new LineSeries()
                 {
                     Interior = System.Windows.Media.Brushes.Black,
-                    ItemsSource = kway,
+                    ItemsSource = steepline,
                     XBindingPath = "x",
                     YBindingPath = "y"
                 };
-                cons3chart1.Series.Add(chart1a);
-                cons3chart1.Series.Add(chart1b);
-                cons3chart1.Series.Add(chart1c);
-                cons3chart1.Series.Add(chart1d);
+                cons3chart1.Series.Add(horizontalseries);
+                cons3chart1.Series.Add(tangentseries);
+                cons3chart1.Series.Add(bisectorseries);
+                cons3chart1.Series.Add(steeplineseries);
             }
 
             // The drawn series come from local tables, and property-change listening is turned
             // off.
-            var chart11s = new LineSeries()
+            var loadingcurveseries = new LineSeries()
             {
                 ListenPropertyChange = false,
-                ItemsSource = finaldfreg,
+                ItemsSource = loadingcurve,
                 XBindingPath = "x",
                 YBindingPath = "y",
             };
 
-            var chart1p = new ScatterSeries()
+            var loadingpointseries = new ScatterSeries()
             {
                 ScatterWidth = 8,
                 ScatterHeight = 8,
                 ListenPropertyChange = false,
-                ItemsSource = dchart1,
+                ItemsSource = scatter,
                 XBindingPath = "x",
                 YBindingPath = "y",
             };
 
-            var chart2 = new SplineSeries()
+            var unloadingcurveseries = new SplineSeries()
             {
                 ListenPropertyChange = false,
-                ItemsSource = dchartone,
+                ItemsSource = spline,
                 XBindingPath = "x",
                 YBindingPath = "y",
             };
-            var chart2p = new ScatterSeries()
+            var unloadingpointseries = new ScatterSeries()
             {
                 ScatterWidth = 8,
                 ScatterHeight = 8,
                 ListenPropertyChange = false,
-                ItemsSource = dchartone,
+                ItemsSource = spline,
                 XBindingPath = "x",
                 YBindingPath = "y",
             };
-            var chart3 = new SplineSeries()
+            var cv90curveseries = new SplineSeries()
             {
                 ListenPropertyChange = false,
                 Label = "From t90",
-                ItemsSource = dchartone2,
+                ItemsSource = scatter90,
                 XBindingPath = "x",
                 YBindingPath = "y",
 
             };
-            var chart3p = new ScatterSeries()
+            var cv90pointseries = new ScatterSeries()
             {
                 ScatterWidth = 8,
                 ScatterHeight = 8,
                 ListenPropertyChange = false,
-                ItemsSource = dchartone2,
+                ItemsSource = scatter90,
                 XBindingPath = "x",
                 YBindingPath = "y",
             };
-            var chart4 = new SplineSeries()
+            var cv50curveseries = new SplineSeries()
             {
                 ListenPropertyChange = false,
                 Label = "From t50",
-                ItemsSource = dchartondcc,
+                ItemsSource = scatter50,
                 XBindingPath = "x",
                 YBindingPath = "y",
 
             };
-            var chart4p = new ScatterSeries()
+            var cv50pointseries = new ScatterSeries()
             {
                 ScatterWidth = 8,
                 ScatterHeight = 8,
                 ListenPropertyChange = false,
-                ItemsSource = dchartondcc,
+                ItemsSource = scatter50,
                 XBindingPath = "x",
                 YBindingPath = "y",
             };
@@ -504,51 +504,51 @@ namespace JalvaTra
             this.cons3chart1.Header = sSample;
             this.cons4chart1.Header = sSample;
 
-            cons4chart1.Series.Add(chart3);
-            cons4chart1.Series.Add(chart3p);
-            cons4chart1.Series.Add(chart4);
-            cons4chart1.Series.Add(chart4p);
+            cons4chart1.Series.Add(cv90curveseries);
+            cons4chart1.Series.Add(cv90pointseries);
+            cons4chart1.Series.Add(cv50curveseries);
+            cons4chart1.Series.Add(cv50pointseries);
 
-            cons3chart1.Series.Add(chart11s);
-            cons3chart1.Series.Add(chart1p);
-            cons3chart1.Series.Add(chart2);
-            cons3chart1.Series.Add(chart2p);
+            cons3chart1.Series.Add(loadingcurveseries);
+            cons3chart1.Series.Add(loadingpointseries);
+            cons3chart1.Series.Add(unloadingcurveseries);
+            cons3chart1.Series.Add(unloadingpointseries);
             // The compression index is the drop in e per log10 cycle between the third-last and
             // second-last loading points sorted by pressure. For example, e 0.9 at 100 and 0.8 at
             // 200 give 0.1 / 0.301 ≈ 0.33. The value is cleared first, so fewer than three points
             // leave it empty.
-            myData["siconscc"] = DBNull.Value;
-            var xview2 = dchart1.DefaultView;
-            xview2.Sort = "x ASC";
-            var xtable2 = xview2.ToTable();
-            if (xtable2.Rows.Count > 2 && xtable2.Rows[xtable2.Rows.Count - 2]["y"] != null && xtable2.Rows[xtable2.Rows.Count - 3]["y"] != null)
+            sampleRow["siconscc"] = DBNull.Value;
+            var scatterview = scatter.DefaultView;
+            scatterview.Sort = "x ASC";
+            var scattersorted = scatterview.ToTable();
+            if (scattersorted.Rows.Count > 2 && scattersorted.Rows[scattersorted.Rows.Count - 2]["y"] != null && scattersorted.Rows[scattersorted.Rows.Count - 3]["y"] != null)
             {
 
-                var y1 = (double)xtable2.Rows[xtable2.Rows.Count - 3]["y"];
-                var y2 = (double)xtable2.Rows[xtable2.Rows.Count - 2]["y"];
-                var x1 = (double)xtable2.Rows[xtable2.Rows.Count - 3]["x"];
-                var x2 = (double)xtable2.Rows[xtable2.Rows.Count - 2]["x"];
-                myData["siconscc"] = (y1 - y2) / Math.Log10(x2 / x1);
+                var y1 = (double)scattersorted.Rows[scattersorted.Rows.Count - 3]["y"];
+                var y2 = (double)scattersorted.Rows[scattersorted.Rows.Count - 2]["y"];
+                var x1 = (double)scattersorted.Rows[scattersorted.Rows.Count - 3]["x"];
+                var x2 = (double)scattersorted.Rows[scattersorted.Rows.Count - 2]["x"];
+                sampleRow["siconscc"] = (y1 - y2) / Math.Log10(x2 / x1);
 
             }
 
 
 
 
-            // The swelling index uses the last two points of dchartone sorted by pressure. That
+            // The swelling index uses the last two points of spline sorted by pressure. That
             // table mixes the peak loading point with the unloading points. It is cleared first,
             // so fewer than two points leave it empty.
-            myData["siconscs"] = DBNull.Value;
-            var xview3 = dchartone.DefaultView;
-            xview3.Sort = "x ASC";
-            var xtable3 = xview3.ToTable();
-            if (xtable3.Rows.Count > 1 && xtable3.Rows[xtable3.Rows.Count - 1]["y"] != null && xtable3.Rows[xtable3.Rows.Count - 2]["y"] != null)
+            sampleRow["siconscs"] = DBNull.Value;
+            var splineview = spline.DefaultView;
+            splineview.Sort = "x ASC";
+            var splinesorted = splineview.ToTable();
+            if (splinesorted.Rows.Count > 1 && splinesorted.Rows[splinesorted.Rows.Count - 1]["y"] != null && splinesorted.Rows[splinesorted.Rows.Count - 2]["y"] != null)
             {
-                var y1 = (double)xtable3.Rows[xtable3.Rows.Count - 2]["y"];
-                var y2 = (double)xtable3.Rows[xtable3.Rows.Count - 1]["y"];
-                var x1 = (double)xtable3.Rows[xtable3.Rows.Count - 2]["x"];
-                var x2 = (double)xtable3.Rows[xtable3.Rows.Count - 1]["x"];
-                myData["siconscs"] = (y1 - y2) / Math.Log10(x2 / x1);
+                var y1 = (double)splinesorted.Rows[splinesorted.Rows.Count - 2]["y"];
+                var y2 = (double)splinesorted.Rows[splinesorted.Rows.Count - 1]["y"];
+                var x1 = (double)splinesorted.Rows[splinesorted.Rows.Count - 2]["x"];
+                var x2 = (double)splinesorted.Rows[splinesorted.Rows.Count - 1]["x"];
+                sampleRow["siconscs"] = (y1 - y2) / Math.Log10(x2 / x1);
             }
 
         }

@@ -83,24 +83,24 @@ namespace JalvaTra
                         xw = Convert.ToDouble(fitline.semilog(this.Dset.LL, 10, 5, Sample)[0].ToString());
                         c = Convert.ToDouble(fitline.semilog(this.Dset.LL, 10, 5, Sample)[1].ToString());
 
-                        double L11;
+                        double liquidlimit;
                         // Math.Log is the natural log. For example, slope -10 and intercept 80
                         // give -10 x 3.219 + 80 = 47.8 at 25 blows.
-                        L11 = xw * Math.Log(25.00) + c;   //L7 Value for 25 blows
+                        liquidlimit = xw * Math.Log(25.00) + c;   //liquid limit at 25 blows
 
                         Samplelabel.X1 = 25;
-                        Samplelabel.Y1 = L11;
-                        Samplelabel.Text = Sample + " LL:" + Math.Round(L11, 2);
+                        Samplelabel.Y1 = liquidlimit;
+                        Samplelabel.Text = Sample + " LL:" + Math.Round(liquidlimit, 2);
                         this.classindexchart.Annotations.Add(Samplelabel);
 
                         //record the result in the database
-                        samplerow["ll"] = L11;
+                        samplerow["ll"] = liquidlimit;
 
                         if (Properties.Settings.Default.autoclassify == true)
                         {
                             // With autoclassify off, classll keeps its manual value and only ll
                             // changes.
-                            samplerow["classll"] = L11;   //also record in selected class field for plasticity chart and classifications & indices - manual over-ride in text fields
+                            samplerow["classll"] = liquidlimit;   //also record in selected class field for plasticity chart and classifications & indices - manual over-ride in text fields
                         }
 
                         var fittingdt = new DataTable();
@@ -135,103 +135,103 @@ namespace JalvaTra
 
             this.bhclassplotchart.Header = bh;
 
-            DataTable linedfcl = new DataTable();
-            linedfcl.Columns.Add("x", typeof(double));
-            linedfcl.Columns.Add("y", typeof(double));
+            DataTable ll50line = new DataTable();
+            ll50line.Columns.Add("x", typeof(double));
+            ll50line.Columns.Add("y", typeof(double));
 
-            DataTable linedfch = new DataTable();
-            linedfch.Columns.Add("x", typeof(double));
-            linedfch.Columns.Add("y", typeof(double));
+            DataTable aline = new DataTable();
+            aline.Columns.Add("x", typeof(double));
+            aline.Columns.Add("y", typeof(double));
 
-            DataTable linedfml = new DataTable();
-            linedfml.Columns.Add("x", typeof(double));
-            linedfml.Columns.Add("y", typeof(double));
+            DataTable clmlband = new DataTable();
+            clmlband.Columns.Add("x", typeof(double));
+            clmlband.Columns.Add("y", typeof(double));
 
-            DataTable linedfmh = new DataTable();
-            linedfmh.Columns.Add("x", typeof(double));
-            linedfmh.Columns.Add("y", typeof(double));
+            DataTable piequalsllline = new DataTable();
+            piequalsllline.Columns.Add("x", typeof(double));
+            piequalsllline.Columns.Add("y", typeof(double));
 
-            DataTable linedfa = new DataTable();
-            linedfa.Columns.Add("x", typeof(double));
-            linedfa.Columns.Add("y", typeof(double));
+            DataTable uline = new DataTable();
+            uline.Columns.Add("x", typeof(double));
+            uline.Columns.Add("y", typeof(double));
 
             // This is a vertical line at LL = 50 from PI 0 to 50.
-            linedfcl.Rows.Add(new object[] { 50, 0 });       // x, y
-            linedfcl.Rows.Add(new object[] { 50, 50 });     // x, y
+            ll50line.Rows.Add(new object[] { 50, 0 });       // x, y
+            ll50line.Rows.Add(new object[] { 50, 50 });     // x, y
 
             // These points lie on the A line PI = 0.73(LL - 20): at LL 100, 0.73 x 80 = 58.4.
-            linedfch.Rows.Add(new object[] { 20, 0 });       // x, y
-            linedfch.Rows.Add(new object[] { 100, 58.4 });     // x, y
+            aline.Rows.Add(new object[] { 20, 0 });       // x, y
+            aline.Rows.Add(new object[] { 100, 58.4 });     // x, y
 
             // The ends of this band sit on the A line: 0.73 x (25.48 - 20) = 4.0 and 0.73 x (29.59
             // - 20) = 7.0.
-            linedfml.Rows.Add(new object[] { 25.48, 4 });       // x, y
-            linedfml.Rows.Add(new object[] { 10, 4 });     // x, y
-            linedfml.Rows.Add(new object[] { 10, 7 });       // x, y
-            linedfml.Rows.Add(new object[] { 29.59, 7 });     // x, y
+            clmlband.Rows.Add(new object[] { 25.48, 4 });       // x, y
+            clmlband.Rows.Add(new object[] { 10, 4 });     // x, y
+            clmlband.Rows.Add(new object[] { 10, 7 });       // x, y
+            clmlband.Rows.Add(new object[] { 29.59, 7 });     // x, y
 
-            linedfmh.Rows.Add(new object[] { 0, 0 });       // x, y
-            linedfmh.Rows.Add(new object[] { 70, 70 });     // x, y
+            piequalsllline.Rows.Add(new object[] { 0, 0 });       // x, y
+            piequalsllline.Rows.Add(new object[] { 70, 70 });     // x, y
 
-            linedfa.Rows.Add(new object[] { 16.60, 0 });      // x, y
-            linedfa.Rows.Add(new object[] { 16.60, 7 });     // x, y
-            linedfa.Rows.Add(new object[] { 86.60, 70 });       // x, y
+            uline.Rows.Add(new object[] { 16.60, 0 });      // x, y
+            uline.Rows.Add(new object[] { 16.60, 7 });     // x, y
+            uline.Rows.Add(new object[] { 86.60, 70 });       // x, y
 
-            var LineSeriesvealue1 = new LineSeries
+            var ll50series = new LineSeries
             {
                 ListenPropertyChange = true,
-                ItemsSource = linedfcl,
+                ItemsSource = ll50line,
                 XBindingPath = "x",
                 YBindingPath = "y"
             };
 
-            var LineSeriesvealue2 = new LineSeries
+            var alineseries = new LineSeries
             {
                 ListenPropertyChange = true,
-                ItemsSource = linedfch,
+                ItemsSource = aline,
                 XBindingPath = "x",
                 YBindingPath = "y"
             };
-            var LineSeriesvealue3 = new LineSeries
+            var clmlbandseries = new LineSeries
             {
                 ListenPropertyChange = true,
-                ItemsSource = linedfml,
+                ItemsSource = clmlband,
                 XBindingPath = "x",
                 YBindingPath = "y"
             };
-            var LineSeriesvealue4 = new LineSeries
+            var piequalsllseries = new LineSeries
             {
                 ListenPropertyChange = true,
-                ItemsSource = linedfmh,
+                ItemsSource = piequalsllline,
                 XBindingPath = "x",
                 YBindingPath = "y"
             };
-            var LineSeriesvealue5 = new LineSeries
+            var ulineseries = new LineSeries
             {
                 ListenPropertyChange = true,
-                ItemsSource = linedfa,
+                ItemsSource = uline,
                 XBindingPath = "x",
                 YBindingPath = "y"
             };
 
-            LineSeriesvealue1.Interior = Brushes.Black;
-            LineSeriesvealue2.Interior = Brushes.Green;
-            LineSeriesvealue3.Interior = Brushes.Green;
-            LineSeriesvealue4.Interior = Brushes.Red;
-            LineSeriesvealue5.Interior = Brushes.Green;
+            ll50series.Interior = Brushes.Black;
+            alineseries.Interior = Brushes.Green;
+            clmlbandseries.Interior = Brushes.Green;
+            piequalsllseries.Interior = Brushes.Red;
+            ulineseries.Interior = Brushes.Green;
 
-            LineSeriesvealue1.StrokeThickness = .7;
-            LineSeriesvealue2.StrokeThickness = .7;
-            LineSeriesvealue3.StrokeThickness = .7;
-            LineSeriesvealue4.StrokeThickness = .7;
+            ll50series.StrokeThickness = .7;
+            alineseries.StrokeThickness = .7;
+            clmlbandseries.StrokeThickness = .7;
+            piequalsllseries.StrokeThickness = .7;
             // This line is drawn thinner than the other boundary lines.
-            LineSeriesvealue5.StrokeThickness = .3;
+            ulineseries.StrokeThickness = .3;
 
-            this.bhclassplotchart.Series.Add(LineSeriesvealue1);
-            this.bhclassplotchart.Series.Add(LineSeriesvealue2);
-            this.bhclassplotchart.Series.Add(LineSeriesvealue3);
-            this.bhclassplotchart.Series.Add(LineSeriesvealue4);
-            this.bhclassplotchart.Series.Add(LineSeriesvealue5);
+            this.bhclassplotchart.Series.Add(ll50series);
+            this.bhclassplotchart.Series.Add(alineseries);
+            this.bhclassplotchart.Series.Add(clmlbandseries);
+            this.bhclassplotchart.Series.Add(piequalsllseries);
+            this.bhclassplotchart.Series.Add(ulineseries);
 
             TextAnnotation clmllab = new TextAnnotation();
             TextAnnotation ml = new TextAnnotation();
@@ -488,15 +488,15 @@ namespace JalvaTra
                     xw = Convert.ToDouble(fitline.semilog(this.Dset.LL, 10, 5, Sample)[0].ToString());
                     c = Convert.ToDouble(fitline.semilog(this.Dset.LL, 10, 5, Sample)[1].ToString());
 
-                    double L11;
-                    L11 = xw * Math.Log(25.00) + c;   //L7 Value for 25 blows
+                    double liquidlimit;
+                    liquidlimit = xw * Math.Log(25.00) + c;   //liquid limit at 25 blows
 
                     //record the result in the database
-                    samplerow["ll"] = L11;
+                    samplerow["ll"] = liquidlimit;
 
                     if (Properties.Settings.Default.autoclassify == true)
                     {
-                        samplerow["classll"] = L11;   //also record in selected class field for plasticity chart and classifications & indices - manual over-ride in text fields
+                        samplerow["classll"] = liquidlimit;   //also record in selected class field for plasticity chart and classifications & indices - manual over-ride in text fields
                     }
 
                     var fittingdt = new DataTable();

@@ -39,16 +39,6 @@ namespace JalvaTra
       .Select(row => new { moistcontennt = row.Field<double>("moistcontennt"), dryunitweight = row.Field<double>("dryunitweight") });
 
 
-            DataTable dt = new DataTable();
-            dt.Columns.Add("moistcontennt", typeof(double));
-            dt.Columns.Add("dryunitweight", typeof(double));
-
-            foreach (var item in filtered) { dt.Rows.Add(new object[] { item.moistcontennt, item.dryunitweight }); }
-            DataView dv = dt.DefaultView;
-            dv.Sort = "moistcontennt ASC"; DataTable sortedDT = dv.ToTable();
-            dt.DefaultView.Sort = "dryunitweight ASC"; DataTable sortedDT0 = dv.ToTable();
-
-            if (sortedDT0.Rows.Count > 0) { double dsecond = Convert.ToDouble(sortedDT0.Rows[0]["dryunitweight"].ToString()); }
 
 
 

@@ -38,11 +38,11 @@ namespace JalvaTra
 
             Sample = row["sample"].ToString();
 
-            var tes = (from row1 in Dset.Dshear.AsEnumerable()
+            var tests = (from row1 in Dset.Dshear.AsEnumerable()
                        where row1.RowState != DataRowState.Deleted && row1.Field<string>("sample") == Sample
                        select new { TestNo = row1.Field<int>("TestNo"), normalstress = row1.Field<double>("normalstress") }).AsEnumerable();
 
-            if (tes.Count()<2)
+            if (tests.Count()<2)
             {
                 System.Windows.MessageBox.Show("At least 3 test data is required");
                 return;
@@ -58,21 +58,21 @@ namespace JalvaTra
             dt.Columns.Add("peakshearstrength", typeof(double));
             dt.Columns.Add("ultshearstrength", typeof(double));
             dt.Columns.Add("sample", typeof(string));
-            foreach (var i in tes)
+            foreach (var i in tests)
             {
                 double normal = i.normalstress;
                 int testno = i.TestNo;
 
-                var stressee = (from row1 in Dset.DirectShear.AsEnumerable()
+                var shearstresses = (from row1 in Dset.DirectShear.AsEnumerable()
                                 where row1.RowState != DataRowState.Deleted && row1.Field<string>("sample") == Sample && row1.Field<int>("TestNo") == testno
                                 select row1.Field<double>("shearstress")).ToList();
-                if (stressee.Count > 0)
+                if (shearstresses.Count > 0)
                 {
                     // The peak is the largest shear reading of the test. The ultimate is the last
                     // reading in DirectShear row order, so the order in which readings are entered
                     // decides the ultimate value.
-                    double peakstrength = stressee.Max();
-                    double ultstrength = stressee.Last();
+                    double peakstrength = shearstresses.Max();
+                    double ultstrength = shearstresses.Last();
                     dt.Rows.Add(normal, peakstrength, ultstrength, Sample);
                     for (int h = 0; h < Dset.Dshear.Rows.Count; h++)
                     {
@@ -487,26 +487,6 @@ namespace JalvaTra
                     var chart = (from row2 in Dset.Proctor.AsEnumerable()
                                  where row2.RowState != DataRowState.Deleted && row2.Field<string>("sample") == Sample
                                  select new { moistcontennt = row2.Field<double>("moistcontennt"), dryunitweight = row2.Field<double>("dryunitweight") }).AsEnumerable();
-                    DataTable chart_local = new DataTable();
-                    chart_local.Columns.Add("moistcontennt", typeof(double));
-                    chart_local.Columns.Add("dryunitweight", typeof(double));
-
-                    foreach (var i in chart)
-                    {
-                        chart_local.Rows.Add(i.moistcontennt, i.dryunitweight);
-                    }
-                    DataView dv = chart_local.DefaultView;
-                    dv.Sort = "moistcontennt ASC";
-                    dv.ToTable();
-
-                    chart_local.DefaultView.Sort = "dryunitweight ASC";
-
-                    DataTable chart_csv = dv.ToTable();
-
-                    if (chart_csv.Rows.Count > 0)
-                    {
-                        double maxy = Convert.ToDouble(chart_csv.Rows[0]["dryunitweight"].ToString());
-                    }
                     ScatterSeries customScatter = new ScatterSeries();
                     customScatter.ListenPropertyChange = true;
                     customScatter.ScatterHeight = 5;
@@ -548,13 +528,13 @@ namespace JalvaTra
                     DataView dv2 = gammaz1.DefaultView;
                     dv2.Sort = "moistcontennt ASC";
 
-                    DataTable gammaz_csv = dv2.ToTable();
+                    DataTable sortedgammaz = dv2.ToTable();
 
                     var gammazav = new LineSeries();
                     gammazav.ListenPropertyChange = true;
                     gammazav.Label = "γzav";
                     gammazav.Interior = new SolidColorBrush(Colors.Black);                    
-                    gammazav.ItemsSource = gammaz_csv;
+                    gammazav.ItemsSource = sortedgammaz;
                     gammazav.XBindingPath = "moistcontennt";
                     gammazav.YBindingPath = "gammazav";
                     bhproctorsfchart.Series.Add(gammazav);

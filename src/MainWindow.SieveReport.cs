@@ -153,22 +153,22 @@ namespace JalvaTra
 
                             as1b = 1;
 
-                            DataTable datama4ter = new DataTable();
+                            DataTable d10guide = new DataTable();
 
-                            datama4ter.Columns.Add("opening", typeof(double));
+                            d10guide.Columns.Add("opening", typeof(double));
 
-                            datama4ter.Columns.Add("pfiner", typeof(double));
+                            d10guide.Columns.Add("pfiner", typeof(double));
 
 
                             // Each guide line goes horizontally from 0.01 to the size at the given
                             // percent, then down to 0.01 percent. This marks the size on both
                             // axes.
-                            datama4ter.Rows.Add(new object[] { 0.01, 10 });
+                            d10guide.Rows.Add(new object[] { 0.01, 10 });
 
 
-                            datama4ter.Rows.Add(new object[] { d10, 10 });
+                            d10guide.Rows.Add(new object[] { d10, 10 });
 
-                            datama4ter.Rows.Add(new object[] { d10, 0.01 });
+                            d10guide.Rows.Add(new object[] { d10, 0.01 });
 
 
                             var plittle2 = new LineSeries();
@@ -181,7 +181,7 @@ namespace JalvaTra
 
                             plittle2.Label = "D= D10, Finer(%)";
 
-                            plittle2.ItemsSource = datama4ter;
+                            plittle2.ItemsSource = d10guide;
 
 
                             plittle2.XBindingPath = "opening";
@@ -220,19 +220,19 @@ namespace JalvaTra
 
                             as1c = 1;
 
-                            DataTable datama5ter = new DataTable();
+                            DataTable d30guide = new DataTable();
 
-                            datama5ter.Columns.Add("opening", typeof(double));
+                            d30guide.Columns.Add("opening", typeof(double));
 
-                            datama5ter.Columns.Add("pfiner", typeof(double));
-
-
-                            datama5ter.Rows.Add(new object[] { 0.01, 30 });
+                            d30guide.Columns.Add("pfiner", typeof(double));
 
 
-                            datama5ter.Rows.Add(new object[] { d30, 30 });
+                            d30guide.Rows.Add(new object[] { 0.01, 30 });
 
-                            datama5ter.Rows.Add(new object[] { d30, 0.01 });
+
+                            d30guide.Rows.Add(new object[] { d30, 30 });
+
+                            d30guide.Rows.Add(new object[] { d30, 0.01 });
 
 
                             var plittle2 = new LineSeries();
@@ -245,7 +245,7 @@ namespace JalvaTra
 
                             plittle2.Label = "D= D30, Finer(%)";
 
-                            plittle2.ItemsSource = datama5ter;
+                            plittle2.ItemsSource = d30guide;
 
 
                             plittle2.XBindingPath = "opening";
@@ -305,15 +305,15 @@ namespace JalvaTra
 
                             as2c = 1;
 
-                            DataTable datama3 = new DataTable();
-                            datama3.Columns.Add("opening", typeof(double));
-                            datama3.Columns.Add("pfiner", typeof(double));
+                            DataTable d60guide = new DataTable();
+                            d60guide.Columns.Add("opening", typeof(double));
+                            d60guide.Columns.Add("pfiner", typeof(double));
 
-                            datama3.Rows.Add(new object[] { 0.01, 60 });
+                            d60guide.Rows.Add(new object[] { 0.01, 60 });
 
-                            datama3.Rows.Add(new object[] { d60, 60 });
+                            d60guide.Rows.Add(new object[] { d60, 60 });
 
-                            datama3.Rows.Add(new object[] { d60, 0.01 });
+                            d60guide.Rows.Add(new object[] { d60, 0.01 });
 
 
                             var plittle2 = new LineSeries();
@@ -326,7 +326,7 @@ namespace JalvaTra
 
                             plittle2.Label = "D= D60, Finer(%)";
 
-                            plittle2.ItemsSource = datama3;
+                            plittle2.ItemsSource = d60guide;
 
                             plittle2.XBindingPath = "opening";
 

@@ -344,7 +344,7 @@ namespace JalvaTra
             stireport.Dictionary.Databases.Clear();
 
             var Dsetreports = new DataSet();
-            using (Stream m = myassembly.GetManifestResourceStream("JalvaTra.Dset.xsd"))
+            using (Stream m = myassembly.GetManifestResourceStream(Dset.SchemaName))
             {
                 Dsetreports.ReadXmlSchema(m);
             }

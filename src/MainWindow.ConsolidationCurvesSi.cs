@@ -25,7 +25,7 @@ using Stimulsoft.Report;
 namespace JalvaTra
 {
     /// <summary>
-    /// MainWindow.xaml 的互動邏輯
+    /// Interaction logic for MainWindow.xaml
     /// </summary>
     public partial class MainWindow : Window
     {

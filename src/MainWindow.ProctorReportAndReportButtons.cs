@@ -130,10 +130,10 @@ namespace JalvaTra
                                     // sample has no points.
                                     if (dt1.Rows.Count > 0)
                                     {
-                                        var aa = series1.First().moistcontennt;
+                                        var moistcontennt = series1.First().moistcontennt;
                                         var gammazav = series1.First().gammazav;
                                         TextAnnotation annotation1 = new TextAnnotation();
-                                        annotation1.X1 = aa;
+                                        annotation1.X1 = moistcontennt;
                                         annotation1.Y1 = gammazav;
                                         annotation1.Text = "Gs: " + Gs2.ToString();
                                         bhproctorsfchart.Annotations.Add(annotation1);
@@ -158,7 +158,6 @@ namespace JalvaTra
                                     // coefficients a..d valid on [x1, x2].
                                     var dataTable1 = NSpline.data(Dset.Proctor, "moistcontennt", "dryunitweight", Sample2);
 
-                                    string neweqyuat = string.Empty;
 
                                     if (dataTable1.Rows.Count > 0)
                                     {
@@ -379,10 +378,10 @@ namespace JalvaTra
                             DataTable dtS1 = DV1.ToTable();
                             if (dt1.Rows.Count > 0)
                             {
-                                var aa = series1.First().moistcontennt;
+                                var moistcontennt = series1.First().moistcontennt;
                                 var gammazav = series1.First().gammazav;
                                 TextAnnotation annotation1 = new TextAnnotation();
-                                annotation1.X1 = aa;
+                                annotation1.X1 = moistcontennt;
                                 annotation1.Y1 = gammazav;
                                 annotation1.Text = "Gs: " + Gs1.ToString();
                                 proctorsfchart.Annotations.Add(annotation1);
@@ -403,7 +402,6 @@ namespace JalvaTra
 
                             var dataTable2 = NSpline.data(Dset.Proctor, "moistcontennt", "dryunitweight", Sample1);
 
-                            string neweqyuat2 = string.Empty;
 
                             if (dataTable2.Rows.Count > 0)
                             {

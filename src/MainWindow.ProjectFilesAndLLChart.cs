@@ -535,13 +535,13 @@ namespace JalvaTra
                 shift = System.Convert.ToDouble(MainWindow.fitline.semilog(this.Dset.LL, 10, 5, Sample)[1].ToString());
                 // This is the water content read off the fit at 25 blows. It uses the natural log.
                 // For example, slope -10 and shift 70 give -10 * 3.219 + 70 ≈ 37.8.
-                double taw25 = slope * Math.Log(25.0) + shift;
+                double liquidlimit = slope * Math.Log(25.0) + shift;
                 // The result is stored on the selected sample row, so the chart redraw also
                 // updates the data.
-                selectedItem.Row["ll"] = taw25;
+                selectedItem.Row["ll"] = liquidlimit;
                 // The classification value is written only when the saved autoclassify setting is
                 // on. The window checkbox alone does not control it.
-                if(JalvaTra.Properties.Settings.Default.autoclassify) { selectedItem["classll"] = taw25; }
+                if(JalvaTra.Properties.Settings.Default.autoclassify) { selectedItem["classll"] = liquidlimit; }
                 
                 DataTable myfitline = new DataTable();
                 myfitline.Columns.Add("cranks", typeof(int));

@@ -239,8 +239,8 @@ namespace JalvaTra
 
                                         // d50 is the midpoint of d0 and d100: (2·d1 − d2 + d100)/2
                                         // = d1 − d2/2 + d100/2.
-                                        var dreq = d1 - d2 / 2 + d100 / 2;
-                                        currentrow["d50"] = dreq;
+                                        var d50 = d1 - d2 / 2 + d100 / 2;
+                                        currentrow["d50"] = d50;
 
                                         var d3 = Convert.ToDouble(DT.Rows[i]["verticaldialread"].ToString());
                                         var d4 = Convert.ToDouble(DT.Rows[i + 1]["verticaldialread"].ToString());
@@ -248,7 +248,7 @@ namespace JalvaTra
                                         // The interval whose readings bracket d50 is searched in a
                                         // rising direction. If no pair of consecutive readings
                                         // brackets d50, t50 stays empty.
-                                        if (dreq >= d3 && dreq < d4)
+                                        if (d50 >= d3 && d50 < d4)
                                         {
                                             var t3 = Convert.ToDouble(DT.Rows[i]["t"].ToString());
                                             var t4 = Convert.ToDouble(DT.Rows[i + 1]["t"].ToString());
@@ -258,7 +258,7 @@ namespace JalvaTra
                                             // inverted for t at d50. The result is multiplied by
                                             // 60 before storing, and the label shows it divided
                                             // back by 60.
-                                            var t50 = Math.Exp(((dreq) - a1) / s1) * 60;
+                                            var t50 = Math.Exp(((d50) - a1) / s1) * 60;
                                             t50label.Content = Math.Round(t50 / 60, 2).ToString();
 
                                             currentrow["t50"] = t50;
@@ -275,8 +275,8 @@ namespace JalvaTra
                                             DataTable line4 = new DataTable();
                                             line4.Columns.Add("x", typeof(double));
                                             line4.Columns.Add("y", typeof(double));
-                                            line4.Rows.Add(new object[] { 0.1, dreq });
-                                            line4.Rows.Add(new object[] { t50 / 60, dreq });
+                                            line4.Rows.Add(new object[] { 0.1, d50 });
+                                            line4.Rows.Add(new object[] { t50 / 60, d50 });
 
                                             LineSeries lineseries4 = new LineSeries();
                                             lineseries4.ListenPropertyChange = false;

@@ -35,8 +35,6 @@ namespace JalvaTra
             if (result == true)
             {
                 {
-                    string text = "";
-                    filename = text;
                     this.Dset.Clear();
                     filename = dialog.FileName;
                     // An empty data set is written first so the new file exists on disk, then it
@@ -299,7 +297,7 @@ namespace JalvaTra
                 this.llxaxis.CustomLabels.Add(label4);
                 this.llxaxis.CustomLabels.Add(label5);
 
-                System.Windows.Media.Imaging.BitmapImage bi3 = new System.Windows.Media.Imaging.BitmapImage();
+                System.Windows.Media.Imaging.BitmapImage logo = new System.Windows.Media.Imaging.BitmapImage();
                 if (Dset.General.Rows.Count > 0)
                 {
                     // The logo is stored as a byte array. A missing logo leaves the current image
@@ -308,14 +306,14 @@ namespace JalvaTra
                     {
                         using (System.IO.MemoryStream ms = new System.IO.MemoryStream((byte[])Dset.General.Rows[0]["logo"]))
                         {
-                            bi3.BeginInit();
+                            logo.BeginInit();
                             // OnLoad reads the whole stream during EndInit, so the image stays
                             // valid after the using block disposes the MemoryStream.
-                            bi3.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
-                            bi3.StreamSource = ms;
-                            bi3.EndInit();
+                            logo.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
+                            logo.StreamSource = ms;
+                            logo.EndInit();
                         };
-                        logoimage.Source = bi3;
+                        logoimage.Source = logo;
                     }
                 }
                 this.org.Text = Dset.General.Rows[0]["labpartnersorganizations"].ToString();

@@ -534,25 +534,24 @@ namespace JalvaTra
             Dset.Samples.AcceptChanges();
 
             string BH = selectedSample["BH"].ToString();
-            string sm = selectedSample["sample"].ToString();
            
             // The number of consolidationP1 rows for this sample decides between a first apply and
             // a rebuild. Zero rows means nothing has been built yet and the tables are filled
             // directly. Otherwise the user must confirm before the sample's existing rows are
             // removed.
-            int count1 = Dset.consolidationP1.AsEnumerable().Where(row => row.sample.ToString() == sm).Select(row => new { sample = row.sample.ToString() }).Count();
+            int count1 = Dset.consolidationP1.AsEnumerable().Where(row => row.sample.ToString() == Sample).Select(row => new { sample = row.sample.ToString() }).Count();
 
             if (count1 == 0)
             {
                 
                 for (int i = 0; i < datap.Rows.Count; i++)
                 {                    
-                    Dset.consolidationP1.Rows.Add(BH, sm, datap.Rows[i]["p"], null, "loading",null,null,null);
+                    Dset.consolidationP1.Rows.Add(BH, Sample, datap.Rows[i]["p"], null, "loading",null,null,null);
                 }
                 for (int i = 0; i < undatap.Rows.Count; i++)
                 {
 
-                    Dset.consolidationP1.Rows.Add(BH, sm, undatap.Rows[i]["p"], null, "unloading" ,null,null,null);
+                    Dset.consolidationP1.Rows.Add(BH, Sample, undatap.Rows[i]["p"], null, "unloading" ,null,null,null);
                 }
 
 
@@ -564,7 +563,7 @@ namespace JalvaTra
                  // load data for A calculation, correction for rod friction and deformation
                 // sqrtt and theory value can be calculated later and also consolidationP1 info for easy graph ploting
                 
-                Dset.consolidation2.Rows.Add(sm, databtiming.Rows[i]["p"], databtiming.Rows[i]["t"], Math.Sqrt((double)databtiming.Rows[i]["t"]), databtiming.Rows[i]["verticaldialread"], BH, "loading");
+                Dset.consolidation2.Rows.Add(Sample, databtiming.Rows[i]["p"], databtiming.Rows[i]["t"], Math.Sqrt((double)databtiming.Rows[i]["t"]), databtiming.Rows[i]["verticaldialread"], BH, "loading");
             }
 
             for (int i = 0; i < databtiming_u.Rows.Count; i++)
@@ -573,18 +572,18 @@ namespace JalvaTra
                 // unload data for A calculation, correction for rod friction and deformation
                 // sqrtt and theory value can be calculated later and also consolidationP1 info for easy graph ploting
 
-                Dset.consolidation2.Rows.Add(sm, databtiming_u.Rows[i]["p"], databtiming_u.Rows[i]["t"], Math.Sqrt((double)databtiming_u.Rows[i]["t"]), databtiming_u.Rows[i]["verticaldialread"], BH, "unloading");
+                Dset.consolidation2.Rows.Add(Sample, databtiming_u.Rows[i]["p"], databtiming_u.Rows[i]["t"], Math.Sqrt((double)databtiming_u.Rows[i]["t"]), databtiming_u.Rows[i]["verticaldialread"], BH, "unloading");
             }
 
            
             // The first row holds the starting state: p=0, the initial dial reading, Ht, Hv and
             // e0. The per-load rows after it only carry p and a dial reading.
-            Dset.consolidation11.Rows.Add(BH, sm, 0,dialread,null,Ht,Hv,e0,null,null,null,null,null,null,"loading"); // firstly
+            Dset.consolidation11.Rows.Add(BH, Sample, 0,dialread,null,Ht,Hv,e0,null,null,null,null,null,null,"loading"); // firstly
             for (int i = 0; i < datap.Rows.Count; i++)
             {
                     // add a filler line to avoid incorrect plotting later
                     
-                    Dset.consolidation11.Rows.Add(BH, sm, null, null, null, null, null, null, null, null, null, null,null, null, "loading");
+                    Dset.consolidation11.Rows.Add(BH, Sample, null, null, null, null, null, null, null, null, null, null,null, null, "loading");
 
                         // Only the last matching timing row is kept as the step's reading, so the
                         // step result depends on the order in which rows were pasted. A load with
@@ -603,11 +602,11 @@ namespace JalvaTra
                     {
                         // A row with p set and a null reading keeps the sequence of loads complete
                         // even when no timing data exists for that load.
-                        Dset.consolidation11.Rows.Add(BH, sm, datap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "loading");
+                        Dset.consolidation11.Rows.Add(BH, Sample, datap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "loading");
                     }
                     else
                 {
-                        Dset.consolidation11.Rows.Add(BH, sm, datap.Rows[i]["p"], dtTarget.Rows[dtTarget.Rows.Count-1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "loading");
+                        Dset.consolidation11.Rows.Add(BH, Sample, datap.Rows[i]["p"], dtTarget.Rows[dtTarget.Rows.Count-1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "loading");
 
             }
 
@@ -616,7 +615,7 @@ namespace JalvaTra
             {
                 // add a filler line to avoid incorrect plotting later
 
-                Dset.consolidation11.Rows.Add(BH, sm, null, null, null, null, null, null, null, null, null, null, null, null, "unloading");
+                Dset.consolidation11.Rows.Add(BH, Sample, null, null, null, null, null, null, null, null, null, null, null, null, "unloading");
 
                 var results = Dset.constimingunload1.AsEnumerable().Where(row => row.RowState != DataRowState.Deleted && row.Field<string>("sample") == Sample && row.Field<double>("p") == (double)undatap.Rows[i]["p"] && row.Field<string>("loadorunload") == "unloading").Select(row => new { verticaldialread = row.Field<double>("verticaldialread") });
 
@@ -629,11 +628,11 @@ namespace JalvaTra
 
                 if (dtTarget.Rows.Count == 0)
                 {
-                    Dset.consolidation11.Rows.Add(BH, sm, undatap.Rows[i]["p"], null, null, null, null, null, null, null,null,null, null,null, "unloading");
+                    Dset.consolidation11.Rows.Add(BH, Sample, undatap.Rows[i]["p"], null, null, null, null, null, null, null,null,null, null,null, "unloading");
                 }
                 else
                 {
-                    Dset.consolidation11.Rows.Add(BH, sm, undatap.Rows[i]["p"], dtTarget.Rows[dtTarget.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "unloading");
+                    Dset.consolidation11.Rows.Add(BH, Sample, undatap.Rows[i]["p"], dtTarget.Rows[dtTarget.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "unloading");
                 }
             }
             consolidation33chart();
@@ -654,7 +653,7 @@ namespace JalvaTra
                 // at the same index.
                 for (int i = Dset.consolidation2.Rows.Count - 1; i >= 0; i--)
                 {
-                    if (this.Dset.consolidation2.Rows[i]["sample"].ToString() == sm)
+                    if (this.Dset.consolidation2.Rows[i]["sample"].ToString() == Sample)
                     {
                         this.Dset.consolidation2.Rows[i].Delete();
                     }
@@ -663,7 +662,7 @@ namespace JalvaTra
 
                 for (int i = Dset.consolidation11.Rows.Count - 1; i >= 0; i--)
                 {
-                    if (this.Dset.consolidation11.Rows[i]["sample"].ToString() == sm)
+                    if (this.Dset.consolidation11.Rows[i]["sample"].ToString() == Sample)
                     {
                         this.Dset.consolidation11.Rows[i].Delete();
                     }
@@ -671,7 +670,7 @@ namespace JalvaTra
                 this.Dset.consolidation1.AcceptChanges();
                 for (int i = Dset.consolidationP1.Rows.Count - 1; i >= 0; i--)
                 {
-                    if (this.Dset.consolidationP1.Rows[i]["sample"].ToString() == sm)
+                    if (this.Dset.consolidationP1.Rows[i]["sample"].ToString() == Sample)
                     {
                         this.Dset.consolidationP1.Rows[i].Delete();
                     }
@@ -683,12 +682,12 @@ namespace JalvaTra
 
                 for (int i = 0; i < datap.Rows.Count; i++)
                 {
-                    Dset.consolidationP1.Rows.Add(BH, sm, datap.Rows[i]["p"], null, "loading", null, null, null);
+                    Dset.consolidationP1.Rows.Add(BH, Sample, datap.Rows[i]["p"], null, "loading", null, null, null);
                 }
                 for (int i = 0; i < undatap.Rows.Count; i++)
                 {
 
-                    Dset.consolidationP1.Rows.Add(BH, sm, undatap.Rows[i]["p"], null, "unloading", null, null, null);
+                    Dset.consolidationP1.Rows.Add(BH, Sample, undatap.Rows[i]["p"], null, "unloading", null, null, null);
                 }
 
 
@@ -698,7 +697,7 @@ namespace JalvaTra
                     // load data for A calculation, correction for rod friction and deformation
                     // sqrtt and theory value can be calculated later and also consolidationP1 info for easy graph ploting
                     
-                    Dset.consolidation2.Rows.Add(sm, databtiming.Rows[i]["p"], databtiming.Rows[i]["t"], Math.Sqrt((double)databtiming.Rows[i]["t"]), databtiming.Rows[i]["verticaldialread"], BH, "loading");
+                    Dset.consolidation2.Rows.Add(Sample, databtiming.Rows[i]["p"], databtiming.Rows[i]["t"], Math.Sqrt((double)databtiming.Rows[i]["t"]), databtiming.Rows[i]["verticaldialread"], BH, "loading");
                 }
 
                 for (int i = 0; i < databtiming_u.Rows.Count; i++)
@@ -706,7 +705,7 @@ namespace JalvaTra
                     // unload data for A calculation, correction for rod friction and deformation
                     // sqrtt and theory value can be calculated later and also consolidationP1 info for easy graph ploting
                     
-                    Dset.consolidation2.Rows.Add(sm, databtiming_u.Rows[i]["p"], databtiming_u.Rows[i]["t"], Math.Sqrt((double)databtiming_u.Rows[i]["t"]), databtiming_u.Rows[i]["verticaldialread"], BH, "unloading");
+                    Dset.consolidation2.Rows.Add(Sample, databtiming_u.Rows[i]["p"], databtiming_u.Rows[i]["t"], Math.Sqrt((double)databtiming_u.Rows[i]["t"]), databtiming_u.Rows[i]["verticaldialread"], BH, "unloading");
                 }
 
 
@@ -714,12 +713,12 @@ namespace JalvaTra
               
 
                     
-                    Dset.consolidation11.Rows.Add(BH, sm,0, dialread, null, Ht, Hv, e0, null, null, null, null, null, null, "loading"); // firstly
+                    Dset.consolidation11.Rows.Add(BH, Sample,0, dialread, null, Ht, Hv, e0, null, null, null, null, null, null, "loading"); // firstly
                 
 
                     for (int i = 0; i < datap.Rows.Count; i++)
                 {
-                    Dset.consolidation11.Rows.Add(BH, sm, null, null, null, null, null, null, null, null, null, null, null, null, "loading");
+                    Dset.consolidation11.Rows.Add(BH, Sample, null, null, null, null, null, null, null, null, null, null, null, null, "loading");
 
                         var results = Dset.constiming1.AsEnumerable().Where(row => row.RowState != DataRowState.Deleted && row.Field<string>("sample") == Sample && row.Field<double>("p") == (double)datap.Rows[i]["p"] && row.Field<string>("loadorunload") == "loading").Select(row => new { verticaldialread = row.Field<double>("verticaldialread") });
 
@@ -732,11 +731,11 @@ namespace JalvaTra
 
                         if (dtTarget.Rows.Count == 0)
                         {
-                            Dset.consolidation11.Rows.Add(BH, sm, datap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "loading");
+                            Dset.consolidation11.Rows.Add(BH, Sample, datap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "loading");
                         }
                         else
                     {
-                            Dset.consolidation11.Rows.Add(BH, sm, datap.Rows[i]["p"], dtTarget.Rows[dtTarget.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "loading");
+                            Dset.consolidation11.Rows.Add(BH, Sample, datap.Rows[i]["p"], dtTarget.Rows[dtTarget.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "loading");
 
                 }
 
@@ -744,7 +743,7 @@ namespace JalvaTra
                 for (int i = 0; i < undatap.Rows.Count; i++)
                 {
                   
-                    Dset.consolidation11.Rows.Add(BH, sm, null, null, null, null, null, null, null, null, null, null, null, null, "unloading");
+                    Dset.consolidation11.Rows.Add(BH, Sample, null, null, null, null, null, null, null, null, null, null, null, null, "unloading");
 
                     var results = Dset.constimingunload1.AsEnumerable().Where(row => row.RowState != DataRowState.Deleted && row.Field<string>("sample") == Sample && row.Field<double>("p") == (double)undatap.Rows[i]["p"] && row.Field<string>("loadorunload") == "unloading").Select(row => new { verticaldialread = row.Field<double>("verticaldialread") });
 
@@ -758,11 +757,11 @@ namespace JalvaTra
                     //for load for the step as entered in load manager
                     if (dtTarget.Rows.Count == 0)
                     {
-                        Dset.consolidation11.Rows.Add(BH, sm, undatap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "unloading");
+                        Dset.consolidation11.Rows.Add(BH, Sample, undatap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "unloading");
                     }
                     else
                     {
-                        Dset.consolidation11.Rows.Add(BH, sm, undatap.Rows[i]["p"], dtTarget.Rows[dtTarget.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "unloading");
+                        Dset.consolidation11.Rows.Add(BH, Sample, undatap.Rows[i]["p"], dtTarget.Rows[dtTarget.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "unloading");
                     }
                 
             }

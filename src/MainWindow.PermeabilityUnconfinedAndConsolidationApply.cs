@@ -400,45 +400,44 @@ namespace JalvaTra
 
             string BH = selectedRow["BH"].ToString();
 
-            string sample = selectedRow["sample"].ToString();
             // If this sample has no rows in consolidationP, this is its first apply and the tables
             // are built fresh. Otherwise the user must confirm that the existing rows for the
             // sample will be erased.
-            if (Dset.consolidationP.Where(row => row.sample.ToString() == sample).Select(row => new { sample = row.sample.ToString() }).Count() == 0)
+            if (Dset.consolidationP.Where(row => row.sample.ToString() == Sample).Select(row => new { sample = row.sample.ToString() }).Count() == 0)
             {
                 for (int i = 0; i < datap.Rows.Count; i++)
                 {
-                    Dset.consolidationP.Rows.Add(BH, sample, datap.Rows[i]["p"], null, "loading", null, null, null);
+                    Dset.consolidationP.Rows.Add(BH, Sample, datap.Rows[i]["p"], null, "loading", null, null, null);
                 }
 
                 for (int i = 0; i < undatap.Rows.Count; i++)
                 {
-                    Dset.consolidationP.Rows.Add(BH, sample, undatap.Rows[i]["p"], null, "unloading", null, null, null);
+                    Dset.consolidationP.Rows.Add(BH, Sample, undatap.Rows[i]["p"], null, "unloading", null, null, null);
                 }
 
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     // The square root of time is stored next to t. Time must be zero or more,
                     // because a negative t gives NaN.
-                    Dset.consolidation.Rows.Add(sample, dt.Rows[i]["p"], dt.Rows[i]["t"], Math.Sqrt((double)dt.Rows[i]["t"]), dt.Rows[i]["verticaldialread"], BH, "loading");
+                    Dset.consolidation.Rows.Add(Sample, dt.Rows[i]["p"], dt.Rows[i]["t"], Math.Sqrt((double)dt.Rows[i]["t"]), dt.Rows[i]["verticaldialread"], BH, "loading");
                 }
 
                 for (int i = 0; i < undt.Rows.Count; i++)
                 {
-                    Dset.consolidation.Rows.Add(sample, undt.Rows[i]["p"], undt.Rows[i]["t"], Math.Sqrt((double)undt.Rows[i]["t"]), undt.Rows[i]["verticaldialread"], BH, "unloading");
+                    Dset.consolidation.Rows.Add(Sample, undt.Rows[i]["p"], undt.Rows[i]["t"], Math.Sqrt((double)undt.Rows[i]["t"]), undt.Rows[i]["verticaldialread"], BH, "unloading");
                 }
 
                 // The first consolidation1 row is the initial state at p = 0. It holds the initial
                 // dial read, the height, the voids height and e0, and the rows for each step
                 // follow after it.
-                Dset.consolidation1.Rows.Add(BH, sample, 0, vi, null, H, Hv, e0, null, null, null, null, null, null, "loading");
+                Dset.consolidation1.Rows.Add(BH, Sample, 0, vi, null, H, Hv, e0, null, null, null, null, null, null, "loading");
 
                 for (int i = 0; i < datap.Rows.Count; i++)
                 {
                     // Each load step adds two rows to consolidation1. The first is an empty row
                     // carrying only BH, sample and type. The second holds the pressure and the
                     // last dial read for that pressure.
-                    Dset.consolidation1.Rows.Add(BH, sample, null, null, null, null, null, null, null, null, null, null, null, null, "loading");
+                    Dset.consolidation1.Rows.Add(BH, Sample, null, null, null, null, null, null, null, null, null, null, null, null, "loading");
                     var values4 = (from row in Dset.constiming
                                    where row.RowState != DataRowState.Deleted &&
                                          row.Field<string>("sample") == Sample &&
@@ -455,19 +454,19 @@ namespace JalvaTra
                     {
                         // A pressure with no loading timing rows still gets its row, with the dial
                         // read left null.
-                        Dset.consolidation1.Rows.Add(BH, sample, datap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "loading");
+                        Dset.consolidation1.Rows.Add(BH, Sample, datap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "loading");
                     }
                     else
                     {
                         // The last timing row for this pressure is taken as the final dial read of
                         // the step. This relies on constiming being in reading order.
-                        Dset.consolidation1.Rows.Add(BH, sample, datap.Rows[i]["p"], dt1.Rows[dt1.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "loading");
+                        Dset.consolidation1.Rows.Add(BH, Sample, datap.Rows[i]["p"], dt1.Rows[dt1.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "loading");
                     }
 
                 }
                 for (int i = 0; i < undatap.Rows.Count; i++)
                 {
-                    Dset.consolidation1.Rows.Add(BH, sample, null, null, null, null, null, null, null, null, null, null, null, null, "unloading");
+                    Dset.consolidation1.Rows.Add(BH, Sample, null, null, null, null, null, null, null, null, null, null, null, null, "unloading");
                     var values4 = (from row in Dset.constimingunload
                                    where row.RowState != DataRowState.Deleted &&
                                          row.Field<string>("sample") == Sample &&
@@ -482,11 +481,11 @@ namespace JalvaTra
                         dt1.Rows.Add(item.verticaldialread);
                     if (dt1.Rows.Count == 0)
                     {
-                        Dset.consolidation1.Rows.Add(BH, sample, undatap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "unloading");
+                        Dset.consolidation1.Rows.Add(BH, Sample, undatap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "unloading");
                     }
                     else
                     {
-                        Dset.consolidation1.Rows.Add(BH, sample, undatap.Rows[i]["p"], dt1.Rows[dt1.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "unloading");
+                        Dset.consolidation1.Rows.Add(BH, Sample, undatap.Rows[i]["p"], dt1.Rows[dt1.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "unloading");
                     }
                 }
                 consolidation3chart();
@@ -500,7 +499,7 @@ namespace JalvaTra
                     //remove data from table
                     for (int candel = Dset.consolidation.Rows.Count - 1; candel >= 0; candel--)
                     {
-                        if (Dset.consolidation.Rows[candel]["sample"].ToString() == sample)
+                        if (Dset.consolidation.Rows[candel]["sample"].ToString() == Sample)
                         {
                             Dset.consolidation.Rows[candel].Delete();
                         }
@@ -509,7 +508,7 @@ namespace JalvaTra
                     //remove data from table
                     for (int candel = Dset.consolidation1.Rows.Count - 1; candel >= 0; candel--)
                     {
-                        if (Dset.consolidation1.Rows[candel]["sample"].ToString() == sample)
+                        if (Dset.consolidation1.Rows[candel]["sample"].ToString() == Sample)
                         {
                             Dset.consolidation1.Rows[candel].Delete();
                         }
@@ -518,7 +517,7 @@ namespace JalvaTra
                     //remove data from table
                     for (int candel = Dset.consolidationP.Rows.Count - 1; candel >= 0; candel--)
                     {
-                        if (Dset.consolidationP.Rows[candel]["sample"].ToString() == sample)
+                        if (Dset.consolidationP.Rows[candel]["sample"].ToString() == Sample)
                         {
                             Dset.consolidationP.Rows[candel].Delete();
                         }
@@ -530,29 +529,29 @@ namespace JalvaTra
 
                     for (int i = 0; i < datap.Rows.Count; i++)
                     {
-                        Dset.consolidationP.Rows.Add(BH, sample, datap.Rows[i]["p"], null, "loading", null, null, null);
+                        Dset.consolidationP.Rows.Add(BH, Sample, datap.Rows[i]["p"], null, "loading", null, null, null);
                     }
 
                     for (int i = 0; i < undatap.Rows.Count; i++)
                     {
-                        Dset.consolidationP.Rows.Add(BH, sample, undatap.Rows[i]["p"], null, "unloading", null, null, null);
+                        Dset.consolidationP.Rows.Add(BH, Sample, undatap.Rows[i]["p"], null, "unloading", null, null, null);
                     }
 
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        Dset.consolidation.Rows.Add(sample, dt.Rows[i]["p"], dt.Rows[i]["t"], Math.Sqrt((double)dt.Rows[i]["t"]), dt.Rows[i]["verticaldialread"], BH, "loading");
+                        Dset.consolidation.Rows.Add(Sample, dt.Rows[i]["p"], dt.Rows[i]["t"], Math.Sqrt((double)dt.Rows[i]["t"]), dt.Rows[i]["verticaldialread"], BH, "loading");
                     }
 
                     for (int i = 0; i < undt.Rows.Count; i++)
                     {
-                        Dset.consolidation.Rows.Add(sample, undt.Rows[i]["p"], undt.Rows[i]["t"], Math.Sqrt((double)undt.Rows[i]["t"]), undt.Rows[i]["verticaldialread"], BH, "unloading");
+                        Dset.consolidation.Rows.Add(Sample, undt.Rows[i]["p"], undt.Rows[i]["t"], Math.Sqrt((double)undt.Rows[i]["t"]), undt.Rows[i]["verticaldialread"], BH, "unloading");
                     }
 
-                    Dset.consolidation1.Rows.Add(BH, sample, 0, vi, null, H, Hv, e0, null, null, null, null, null, null, "loading");
+                    Dset.consolidation1.Rows.Add(BH, Sample, 0, vi, null, H, Hv, e0, null, null, null, null, null, null, "loading");
 
                     for (int i = 0; i < datap.Rows.Count; i++)
                     {
-                        Dset.consolidation1.Rows.Add(BH, sample, null, null, null, null, null, null, null, null, null, null, null, null, "loading");
+                        Dset.consolidation1.Rows.Add(BH, Sample, null, null, null, null, null, null, null, null, null, null, null, null, "loading");
                         var values4 = (from row in Dset.constiming
                                        where row.RowState != DataRowState.Deleted &&
                                              row.Field<string>("sample") == Sample &&
@@ -567,16 +566,16 @@ namespace JalvaTra
                             dt1.Rows.Add(item.verticaldialread);
                         if (dt1.Rows.Count == 0)
                         {
-                            Dset.consolidation1.Rows.Add(BH, sample, datap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "loading");
+                            Dset.consolidation1.Rows.Add(BH, Sample, datap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "loading");
                         }
                         else
                         {
-                            Dset.consolidation1.Rows.Add(BH, sample, datap.Rows[i]["p"], dt1.Rows[dt1.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "loading");
+                            Dset.consolidation1.Rows.Add(BH, Sample, datap.Rows[i]["p"], dt1.Rows[dt1.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "loading");
                         }
                     }
                     for (int i = 0; i < undatap.Rows.Count; i++)
                     {
-                        Dset.consolidation1.Rows.Add(BH, sample, null, null, null, null, null, null, null, null, null, null, null, null, "unloading");
+                        Dset.consolidation1.Rows.Add(BH, Sample, null, null, null, null, null, null, null, null, null, null, null, null, "unloading");
                         var values4 = (from row in Dset.constimingunload
                                        where row.RowState != DataRowState.Deleted &&
                                              row.Field<string>("sample") == Sample &&
@@ -591,11 +590,11 @@ namespace JalvaTra
                             dt1.Rows.Add(item.verticaldialread);
                         if (dt1.Rows.Count == 0)
                         {
-                            Dset.consolidation1.Rows.Add(BH, sample, undatap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "unloading");
+                            Dset.consolidation1.Rows.Add(BH, Sample, undatap.Rows[i]["p"], null, null, null, null, null, null, null, null, null, null, null, "unloading");
                         }
                         else
                         {
-                            Dset.consolidation1.Rows.Add(BH, sample, undatap.Rows[i]["p"], dt1.Rows[dt1.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "unloading");
+                            Dset.consolidation1.Rows.Add(BH, Sample, undatap.Rows[i]["p"], dt1.Rows[dt1.Rows.Count - 1]["verticaldialread"], null, null, null, null, null, null, null, null, null, null, "unloading");
                         }
                     }
                 }

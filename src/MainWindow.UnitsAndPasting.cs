@@ -434,12 +434,12 @@ namespace JalvaTra
                 double.TryParse(v[4], out canvaluems);
                 double canvalueds = 0;
                 double.TryParse(v[5], out canvalueds);
-                double proctorythickvalue = 0;
+                double moldvolumevalue = 0;
                 // Mold volume and Gs are read from the text boxes once for each pasted line, not
                 // from the clipboard. Every row in one paste gets the same values.
-                double.TryParse(proctory.Text, out proctorythickvalue);
-                double proctorygsvalue = 0;
-                double.TryParse(proctory_Copy3.Text, out proctorygsvalue);
+                double.TryParse(proctory.Text, out moldvolumevalue);
+                double gsvalue = 0;
+                double.TryParse(proctory_Copy3.Text, out gsvalue);
                 DataRow iRow = Dset.Proctor.NewRow();//row to insert with 
                 iRow["BH"] = samplebh;
                 iRow["sample"] = samplename;
@@ -451,8 +451,8 @@ namespace JalvaTra
                 iRow["can"] = canvaluedry;
                 iRow["canmsoil"] = canvaluems;
                 iRow["candsoil"] = canvalueds;
-                iRow["moldvolume"] = proctorythickvalue;
-                iRow["gs"] = proctorygsvalue;
+                iRow["moldvolume"] = moldvolumevalue;
+                iRow["gs"] = gsvalue;
                 Dset.Proctor.Rows.Add(iRow);
             }
         }

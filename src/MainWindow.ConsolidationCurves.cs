@@ -395,8 +395,9 @@ namespace JalvaTra
                 tangent.Rows.Add(curvx + 1, tangentslope * Math.Log(curvx + 1) + curvy - tangentslope * Math.Log(curvx));
 
                 double bisectorx = curvx + 1;
-                // The bisector's y at bisectorx is the mean of the tangent's y and the horizontal's y
-                // (curvy), so bisectorslope is the slope of the line that halves the angle between them.
+                // The bisector's y at bisectorx is the mean of the tangent's y and the
+                // horizontal's y (curvy), so bisectorslope is the slope of the line that halves
+                // the angle between them.
                 double bisectory = (tangentslope * Math.Log(curvx + 1) + curvy - tangentslope * Math.Log(curvx) + curvy) / 2;
 
                 double bisectorslope = (bisectory - curvy) / Math.Log(bisectorx / curvx);

@@ -315,9 +315,9 @@ namespace JalvaTra
                         // value over all pieces becomes curvx, with curvy as its height and a
                         // second point 0.01 to the right (curvx2, curvy2).
                         var curvature = Math.Abs((6 * A * Math.Pow(x - x1, 1) + 2 * B) / Math.Pow(1 + Math.Pow(3 * A * Math.Pow(x - x1, 2) + 2 * B * Math.Pow(x - x1, 1) + C, 2), 3d / 2d));
-                        // The point with the largest slope over all pieces marks the steep part of
-                        // the curve (steepx, steepy), and a second point 0.01 to the right (steepx2,
-                        // steepy2) fixes its slope.
+                        // The point with the largest slope over all pieces marks the steep part
+                        // of the curve (steepx, steepy), and a second point 0.01 to the right
+                        // (steepx2, steepy2) fixes its slope.
                         if (slope > maxslope)
                         {
                             maxslope = slope;
@@ -365,8 +365,8 @@ namespace JalvaTra
                 tangent.Rows.Add(curvx, curvy);
                 tangent.Rows.Add(curvx + 110, tangentslope * Math.Log(curvx + 110) + curvy - tangentslope * Math.Log(curvx));
                 var bisectorx = curvx + 110;
-                // bisectory averages the heights of the tangent and the horizontal line at curvx + 110. The
-                // line through curvx and that midpoint is the bisector.
+                // bisectory averages the heights of the tangent and the horizontal line at
+                // curvx + 110. The line through curvx and that midpoint is the bisector.
                 var bisectory = (tangentslope * Math.Log(curvx + 110) + curvy - tangentslope * Math.Log(curvx) + curvy) / 2;
                 var bisectorslope = (bisectory - curvy) / Math.Log(bisectorx / curvx);
                 DataTable bisector = new DataTable();
@@ -386,8 +386,8 @@ namespace JalvaTra
 
 
                 // Both lines have the form y = slope · ln p + intercept. Setting them equal gives
-                // ln p = (bisector intercept − steep-line intercept) / (steepslope − bisectorslope), and
-                // its exponential is stored as the preconsolidation pressure.
+                // ln p = (bisector intercept − steep-line intercept) / (steepslope −
+                // bisectorslope), and its exponential is stored as the preconsolidation pressure.
                 var intersectionx = Math.Exp((bisectory - bisectorslope * Math.Log(bisectorx) - (steepy - steepslope * Math.Log(steepx))) / (steepslope - bisectorslope)); //x
 
                 sampleRow["siconspc"] = intersectionx;

@@ -38,10 +38,6 @@ namespace JalvaTra
       .Where(row => row.RowState != DataRowState.Deleted && ((row.Field<string>("sample")) == Sample))
       .Select(row => new { moistcontennt = row.Field<double>("moistcontennt"), dryunitweight = row.Field<double>("dryunitweight") });
 
-
-
-
-
             ScatterSeries series = new ScatterSeries();
             series.ListenPropertyChange = true;
             series.ScatterHeight = 5;

@@ -39,8 +39,8 @@ namespace JalvaTra
             Sample = row["sample"].ToString();
 
             var tests = (from row1 in Dset.Dshear.AsEnumerable()
-                       where row1.RowState != DataRowState.Deleted && row1.Field<string>("sample") == Sample
-                       select new { TestNo = row1.Field<int>("TestNo"), normalstress = row1.Field<double>("normalstress") }).AsEnumerable();
+                         where row1.RowState != DataRowState.Deleted && row1.Field<string>("sample") == Sample
+                         select new { TestNo = row1.Field<int>("TestNo"), normalstress = row1.Field<double>("normalstress") }).AsEnumerable();
 
             if (tests.Count()<2)
             {
@@ -64,8 +64,8 @@ namespace JalvaTra
                 int testno = i.TestNo;
 
                 var shearstresses = (from row1 in Dset.DirectShear.AsEnumerable()
-                                where row1.RowState != DataRowState.Deleted && row1.Field<string>("sample") == Sample && row1.Field<int>("TestNo") == testno
-                                select row1.Field<double>("shearstress")).ToList();
+                                     where row1.RowState != DataRowState.Deleted && row1.Field<string>("sample") == Sample && row1.Field<int>("TestNo") == testno
+                                     select row1.Field<double>("shearstress")).ToList();
                 if (shearstresses.Count > 0)
                 {
                     // The peak is the largest shear reading of the test. The ultimate is the last
